@@ -1,0 +1,15 @@
+using SceneGenerator;
+using System.Runtime.CompilerServices;
+using SceneGenerator.Math;
+using Osg.NET;
+using torneTec.MotionDesk.RoadGeometryGenerator.Math;
+
+namespace SceneGenerator.Geometries.Source
+{
+  /// <summary>
+  /// Placeholder class with no members.
+  /// </summary>
+  internal class SineBump
+  {
+  }
+}

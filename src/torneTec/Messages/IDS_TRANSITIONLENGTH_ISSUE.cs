@@ -1,0 +1,20 @@
+using torneTec.Common.MessageHandler;
+
+namespace torneTec.Messages
+{
+    /// <summary>
+    /// Warning dialog with no parameters, code 8; the wording lives in the host catalog.
+    /// </summary>
+    public class IDS_TRANSITIONLENGTH_ISSUE : BaseMessage
+    {
+        public IDS_TRANSITIONLENGTH_ISSUE()
+            : base(Severity.Info)
+        {
+            ModuleName = "RoadGeometryGenerator";
+            MainModuleNumber = 31;
+            SubModuleNumber = 9;
+            MessageCode = 8;
+            DialogFormat = DialogFormat.Ok_Dialog_Warning;
+        }
+    }
+}
