@@ -6,9 +6,7 @@ using System.Linq;
 using System.Xml.Linq;
 using System.Collections.Generic;
 using SceneGenerator.Math;
-using SceneGenerator.Geometries.Parser;
 using SceneGenerator.Geometries.Source;
-using SceneGenerator.Geometries.Types.SceneGeneratorDescription;
 namespace RoadGeometry.Xml
 {
    public class XLSReader

@@ -1,9 +1,7 @@
 using System;
 using System.Linq;
 using SceneGenerator.Math;
-using SceneGenerator.Geometries.Types;
 using SceneGenerator.Geometries.Source;
-using SceneGenerator.Geometries.Types.RoadNetwork.Paths;
 namespace SceneGenerator.Geometries.Source
 {
     /// <summary>

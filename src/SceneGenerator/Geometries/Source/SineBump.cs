@@ -1,7 +1,6 @@
 using SceneGenerator;
 using System.Runtime.CompilerServices;
 using SceneGenerator.Math;
-using Osg.NET;
 using torneTec.MotionDesk.RoadGeometryGenerator.Math;
 
 namespace SceneGenerator.Geometries.Source

@@ -454,7 +454,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator
             // the export.
             SetStateSetValues(ref LODGroupStateSet, ref RoadgeometryStateSet, ref MainbumpgeometryStateSet, ref SurfaceMapStateSet);
 
-            var sProvider = (torneTec.Common.ServiceProvider.ServiceProvider)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("9AA61A2F-888C-4A19-B65C-AF6F4C0C5DE4")));
+            var sProvider = new torneTec.Common.ServiceProvider.ServiceProvider();
             var attMan = sProvider.GetService(typeof(torneTec.AttributeManagement.IAttributeManager).GUID) as torneTec.AttributeManagement.IAttributeManager;
             // 6 is the ordinal for the static-prop attribute set, as the existing note says.
             var xmlFrag0 = attMan.GetDefaultAttributeSetAsXmlFragment(6); //6 from the ordinal that represents a static prop
