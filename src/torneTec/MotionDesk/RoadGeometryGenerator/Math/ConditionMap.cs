@@ -33,7 +33,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Math
         {
             int hint = 1;
             Vec3 start = Plot.GetPrecisePoint(m_X, ref hint);
-            double heading = start.GetAngle(Plot.PreciseRefLine[System.Math.Min(hint + 1, Plot.PreciseRefLine.Count - 1)]);
+            double heading = start.GetAngle(Plot.PreciseRefLine[hint + 1]);
 
             Plot centre = new Plot();
             centre.Clamp(ref start, heading, m_Length, ref Plot.PreciseRefLine, hint + 1, m_X);
