@@ -84,10 +84,9 @@ namespace osg
     public class Node
     {
         private string m_Name = "";
-        public StateSet StateSet;
         public void setName(string name) { m_Name = name; }
         public string getName() { return m_Name; }
-        public void setStateSet(StateSet stateSet) { StateSet = stateSet; }
+        public void setStateSet(StateSet stateSet) { }
     }
 
     public class Group : Node
@@ -159,11 +158,7 @@ namespace osg
     {
         public enum Mode
         {
-            POINTS = 0,
-            LINES = 1,
-            LINE_STRIP = 3,
-            TRIANGLES = 4,
-            TRIANGLE_STRIP = 5
+            TRIANGLES = 4
         }
     }
 
@@ -187,9 +182,7 @@ namespace osg
     {
         public enum AttributeBinding
         {
-            BindOff,
             BindOverall,
-            BindPerPrimitiveSet,
             BindPerVertex
         }
 
@@ -197,18 +190,15 @@ namespace osg
         public Vec3dArray Normals;
         public Vec4Array Colors;
         public readonly Dictionary<uint, Array> TexCoords = new Dictionary<uint, Array>();
-        public readonly Dictionary<uint, Array> VertexAttribs = new Dictionary<uint, Array>();
         public readonly List<DrawArrays> PrimitiveSets = new List<DrawArrays>();
-        public AttributeBinding NormalBinding;
-        public AttributeBinding ColorBinding;
 
         public void setVertexArray(Vec3dArray array) { Vertices = array; }
         public void setNormalArray(Vec3dArray array) { Normals = array; }
-        public void setNormalBinding(AttributeBinding binding) { NormalBinding = binding; }
+        public void setNormalBinding(AttributeBinding binding) { }
         public void setColorArray(Vec4Array array) { Colors = array; }
-        public void setColorBinding(AttributeBinding binding) { ColorBinding = binding; }
+        public void setColorBinding(AttributeBinding binding) { }
         public void setTexCoordArray(uint unit, Array array) { TexCoords[unit] = array; }
-        public void setVertexAttribArray(uint index, Array array) { VertexAttribs[index] = array; }
+        public void setVertexAttribArray(uint index, Array array) { }
         public void setVertexAttribBinding(uint index, AttributeBinding binding) { }
         public bool addPrimitiveSet(DrawArrays primitiveSet) { PrimitiveSets.Add(primitiveSet); return true; }
     }
@@ -276,7 +266,7 @@ namespace osg
 
     public class Material : StateAttribute
     {
-        public enum Face { FRONT, BACK, FRONT_AND_BACK }
+        public enum Face { FRONT_AND_BACK }
         public void setAmbient(Face face, Vec4f color) { }
         public void setDiffuse(Face face, Vec4f color) { }
         public void setEmission(Face face, Vec4f color) { }
@@ -286,7 +276,7 @@ namespace osg
 
     public class Depth : StateAttribute
     {
-        public enum Function { NEVER, LESS, EQUAL, LEQUAL, GREATER, NOTEQUAL, GEQUAL, ALWAYS }
+        public enum Function { LESS = 0x0201 }
         public Depth(Function function, double zNear, double zFar) { }
     }
 
