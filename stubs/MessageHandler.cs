@@ -40,7 +40,6 @@ namespace torneTec.Common.MessageHandler
         public int SubModuleNumber { get; set; }
         public int MessageCode { get; set; }
         public DialogFormat DialogFormat { get; set; }
-        public IList<object> Parameters { get { return m_Parameters; } }
 
         public void AddParameter(object parameter)
         {
