@@ -96,6 +96,8 @@ namespace RoadGeometryGenerator.Tests
             List<char> flags = new List<char>();
             slopes.InsertSlopePoints(ref plain, ref sloped, ref slopes, ref flags);
             Assert.Equal(6, angleAt(40), 9);
+            // Each key inside the line splits it once.
+            Assert.Equal(2, flags.Count(f => f == 'S'));
         }
     }
 }

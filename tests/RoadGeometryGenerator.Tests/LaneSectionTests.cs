@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using SceneGenerator.Geometries.Source;
 using SceneGenerator.Math;
 using torneTec.MotionDesk.RoadGeometryGenerator;
+using torneTec.MotionDesk.RoadGeometryGenerator.Math;
 using Xunit;
 
 namespace RoadGeometryGenerator.Tests
@@ -19,7 +22,7 @@ namespace RoadGeometryGenerator.Tests
             string dashed = Roads.Line(0.15, "Dashed", length: 3, gap: 6, ratio: "1:2");
             string yellow = Roads.Line(0.2, "Solid", "Yellow", additional: Roads.Line(0.1, "Solid"));
             string messages;
-            Road road = TestHost.Generate(Roads.Write("edges", sections: Roads.Section(100, 0, Roads.Lane(1, 3, yellow) + Roads.Lane(-1, 3.5, dashed), offset: 1)), out messages);
+            Road road = TestHost.Generate(Roads.Write("edges", sections: Roads.Section(100, 5, Roads.Lane(1, 3, yellow) + Roads.Lane(-1, 3.5, dashed), offset: 1)), out messages);
 
             LaneSection section = road.m_vpLaneSections.Single();
             Assert.Equal(new[] { -3.1, -2.6, 0.9, 1.1, 4.1, 4.6 }, section.Lanes.Select(l => Math.Round(l.width, 9)));
@@ -49,6 +52,37 @@ namespace RoadGeometryGenerator.Tests
             Assert.All(left.points, p => Assert.Equal(4.1, p.y, 6));
             Assert.Equal(-7.6, second.Plots.First().points.First().y, 6);
             Assert.Equal(70, second.Plots.First().points.First().x, 6);
+        }
+
+        [Fact]
+        public void TransitionEdgeKeepsItsTextureRowAndTakesTheSlopeAtItsEnd()
+        {
+            // The last step of the line is 3 m long; the slope angle in degrees is s up to s = 20.
+            List<Vec3> line = Enumerable.Range(0, 10).Select(x => new Vec3(x, 0)).Concat(new[] { new Vec3(12, 0) }).ToList();
+            SlopeManager slopes = new SlopeManager();
+            slopes.Add(0, 0);
+            slopes.Add(20, 20);
+            Plot edge = new Plot();
+            for (int run = 0; run < 2; run++)
+            {
+                edge.GenerateTransition(0, 12, ref line, 1, 2, 0, ref slopes, 0, 0, true);
+
+                Assert.Equal(new[] { line.Count, line.Count }, new[] { edge.points.Count, edge.textcoord.Count });
+                Assert.Equal(2 * Math.Tan(12 * Math.PI / 180), edge.points.Last().z, 9);
+                Assert.All(edge.textcoord, t => Assert.Equal(2, t.y));
+            }
+        }
+
+        [Fact]
+        public void LinesLeftOutOfTheFileAreUnmarkedEdges()
+        {
+            string section = Regex.Replace(Roads.Section(100, 0), "<(Left|Right|Outer)LineProperty>.*?</\\1LineProperty>", "");
+            string messages;
+            Road road = TestHost.Generate(Roads.Write("unmarked", sections: section), out messages);
+
+            LaneSection unmarked = road.m_vpLaneSections.Single();
+            Assert.Equal(new[] { -4.1, -3.6, -0.1, 0.1, 3.6, 4.1 }, unmarked.Lanes.Select(l => Math.Round(l.width, 9)));
+            Assert.All(unmarked.Lanes, l => Assert.Equal(0, l.mark.width));
         }
 
         [Fact]

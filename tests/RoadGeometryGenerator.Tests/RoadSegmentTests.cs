@@ -76,6 +76,17 @@ namespace RoadGeometryGenerator.Tests
         }
 
         [Fact]
+        public void RepeatedPointsStayWhereTheyAre()
+        {
+            Vec3 point = new Vec3(3, 4, 1), same = new Vec3(3, 4, 1);
+            double length = 0;
+            Assert.False(point.Clamp(ref same, ref length));
+            Vec3 joint = new Vec3(3, 4, 1).GetEdgeJoint(ref same, ref same, 2);
+
+            Assert.Equal(new double[] { 3, 4, 3, 4 }, new[] { point.x, point.y, joint.x, joint.y });
+        }
+
+        [Fact]
         public void PointsKeepToTheSampleAndOnlySegmentEndsAreFlagged()
         {
             Vec3 start = new Vec3();

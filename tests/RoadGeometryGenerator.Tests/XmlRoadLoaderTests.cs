@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using torneTec.MotionDesk.RoadGeometryGenerator.Xml;
 using Xunit;
 
@@ -33,6 +35,24 @@ namespace RoadGeometryGenerator.Tests
             var segments = loader.parseSegments();
             Assert.Equal(new[] { "INF", "" }, segments.Select(s => s.sradius));
             Assert.Equal(new[] { 0.0, 250 }, segments.Select(s => s.radius));
+        }
+
+        [Fact]
+        public void NumbersAreReadWithAPointWhateverTheCulture()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                XmlRoadLoader loader = new XmlRoadLoader(Roads.Write("culture", Roads.Segment("Circular", 12.5, "250.5")));
+
+                var segment = loader.parseSegments().Single();
+                Assert.Equal(new[] { 12.5, 250.5 }, new[] { segment.length, segment.radius });
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -145,7 +145,7 @@ namespace SceneGenerator.Math
                 if (front > back)
                     textcoord.Add(new Vec3(S_val + dist * length, front));
                 else
-                    textcoord.Add(new Vec3(S_val + dist * length, back * transInv));
+                    textcoord.Add(new Vec3(S_val + dist * length, back));
             }
             
             // The last point has no following point, so it is offset along the normal of the final
@@ -153,26 +153,27 @@ namespace SceneGenerator.Math
             var normal = current.GetNormal(ref tmp, back);
             normal.x += tmp.x;
             normal.y += tmp.y;
-            normal.z = tmp.z + this.GetElevation(ref S, before, current, back, ref slopeManager);
+            normal.z = tmp.z + this.GetElevation(ref S, current, tmp, back, ref slopeManager);
 
             TransitionPlots.Add(normal);
             
 //to be  smoothened
             SmoothCurve(ref TransitionPlots);
             // Each extra pass copies the current result into points1 or points2 and smooths it
-            // again; points1 and points2 are never cleared here, so repeated calls keep adding to
-            // them.
+            // again.
             if(smoothness)
             {
+                points1.Clear();
+                points2.Clear();
                 for (int a = 0; a < points.Count; a++)
                 {
                     points1.Add(points[a]);
                 }
                 points.Clear();
                 SmoothCurve(ref points1);
-                for(int a =0; a <points1.Count;a++)
+                for(int a =0; a <points.Count;a++)
                 {
-                    points2.Add(points1[a]);
+                    points2.Add(points[a]);
                 }
                 points.Clear();
                 SmoothCurve(ref points2);

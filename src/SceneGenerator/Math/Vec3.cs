@@ -213,7 +213,7 @@ namespace SceneGenerator.Math
 		
 		/// <summary>
 		/// Perpendicular of the xy direction to target, turned left by 90 degrees and scaled to
-		/// length, with target's z. Equal points return target itself, not a new vector.
+		/// length, with target's z. Equal points have no direction and give a zero offset.
 		/// </summary>
 		public Vec3 GetNormal (ref Vec3 target, double length)
 		{
@@ -225,7 +225,7 @@ namespace SceneGenerator.Math
 			double norm = System.Math.Sqrt (tempTan3 * tempTan3 + tempTan2 * tempTan2);
 			if (norm == 0)
 			{
-				return target;
+				return new Vec3 (0.0, 0.0, target.z);
 			}
 			tempTan3 *= length / norm;
 			tempTan2 *= length / norm;
@@ -335,8 +335,11 @@ namespace SceneGenerator.Math
 				double temp = System.Math.Abs (length - distance);
 				if (temp < SceneGenerator.Math.Vec3.Error)
 				{
-					x += length * UnitVector.x;
-					y += length * UnitVector.y;
+					if (distance != 0)
+					{
+						x += length * UnitVector.x;
+						y += length * UnitVector.y;
+					}
 					z = target.z;
 					length = 0;
 					return false;

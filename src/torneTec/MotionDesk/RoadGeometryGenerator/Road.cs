@@ -675,12 +675,12 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator
             Vec3 InitialPoints = new Vec3();
             List<char> segmentEndPoints = new List<char>();
 
-            InitialPoints.x = Convert.ToDouble(objStartParameterParsed.X);
-            InitialPoints.y = Convert.ToDouble(objStartParameterParsed.Y);
+            InitialPoints.x = Convert.ToDouble(objStartParameterParsed.X, System.Globalization.CultureInfo.InvariantCulture);
+            InitialPoints.y = Convert.ToDouble(objStartParameterParsed.Y, System.Globalization.CultureInfo.InvariantCulture);
             // This takes whatever initialHeight currently holds. AddHeights only sets it later,
             // during OptimizeReferenceLine.
             InitialPoints.z = initialHeight;
-            double heading = Convert.ToDouble(objStartParameterParsed.Tangent);
+            double heading = Convert.ToDouble(objStartParameterParsed.Tangent, System.Globalization.CultureInfo.InvariantCulture);
             // The start tangent is read in degrees. All heading arithmetic below works in radians.
             heading = osg.osg.DegreesToRadians(heading);
             Vec3 P0 = new Vec3(InitialPoints.x, InitialPoints.y, InitialPoints.z);
@@ -859,9 +859,9 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator
 
                 //accumulated lane section length
                 totalSectionLength += m_vpLaneSections[ls].Length;
-                // The first section has nothing to blend from, so its transition is forced to 0.
-                // The message is submitted every time a road is generated.
-                if(ls == 0)
+                // The first section has nothing to blend from, so its transition is forced to 0,
+                // with a message when it had one.
+                if(ls == 0 && m_vpLaneSections[0].TransitionLength != 0)
                 {
                     m_vpLaneSections[0].TransitionLength = 0.0;
                     torneTec.MotionDesk.RoadPlugin.Messages.MessageManager.Instance.Submit(new torneTec.Messages.IDS_FIRSTLANESECTIONTRANSITIONLENGTH_ISSUE());

@@ -489,10 +489,9 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator
             SceneGenerator.Geometries.Source.LaneSection.RPlots.Clear();
             SceneGenerator.Geometries.Source.LaneSection.R1Plots.Clear();
 
-            // Replace swaps every occurrence of the extension text in the path, not just the
-            // trailing one. Only the file name is kept, and it is placed in TEMP. For example,
-            // C:\n\a.xml becomes %TEMP%\a.dae.
-            string _dae_file = networkXmlfile.Replace(System.IO.Path.GetExtension(networkXmlfile), ".dae");
+            // Only the file name is kept, with the extension .dae, and it is placed in TEMP. For
+            // example, C:\n\a.xml becomes %TEMP%\a.dae.
+            string _dae_file = System.IO.Path.ChangeExtension(networkXmlfile, ".dae");
             _dae_file = Environment.GetEnvironmentVariable("TEMP") + "\\" + System.IO.Path.GetFileName(_dae_file);
 
             try
@@ -558,17 +557,15 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator
                     {
                         File.Delete(Path.GetDirectoryName(_dae_file) + "\\Zustaende.tga");
                     }
-
+                    MessageManager.Instance.Submit(new torneTec.Messages.IDS_COLLADAFILE_GENERATED(_entrypath + "\\" + System.IO.Path.GetFileName(_dae_file)));
                 }
                 else
                 {
                     // When no library manager is available, the export stays in TEMP and its path
-                    // is reported. Execution then falls through, so the message after this block
-                    // also reports a library path.
+                    // is reported.
                     MessageManager.Instance.Submit(new torneTec.Messages.IDS_ERROR_COLLADAFILE_GENERATION("LibraryManager access error for Importing"));
                     MessageManager.Instance.Submit(new torneTec.Messages.IDS_COLLADAFILE_GENERATED(_dae_file));
                 }
-                MessageManager.Instance.Submit(new torneTec.Messages.IDS_COLLADAFILE_GENERATED(_entrypath + "\\" + System.IO.Path.GetFileName(_dae_file)));
 
 
             }

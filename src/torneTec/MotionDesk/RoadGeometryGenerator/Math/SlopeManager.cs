@@ -109,34 +109,30 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Math
                     for (var j = 0; j < sm.m_vSlopes.Count; j++)
                     {
                         var klsS = sm.m_vSlopes[j].S;
-                        for (var k = 0; k < 2; k++)
+                        //  if s lower than local s and higher than the previous local s
+                        if (sValuesOfPoints[i] <= klsS && sValuesOfPoints[i + 1] > klsS)
                         {
-                            //  if s lower than local s and higher than the previous local s
-                            if (sValuesOfPoints[i] <= klsS && sValuesOfPoints[i + 1] > klsS)
+                            if (divided)
                             {
-                                if (divided)
-                                {
-                                    // After a split, interpolation continues from the inserted
-                                    // point, so the later key is placed on the remaining part of
-                                    // the segment.
-                                    x1 = newX;
-                                    y1 = newY;
-                                    s1 = klsSValue;
-                                }
-
-                                // Linear interpolation by s. Example: s1=0, s2=10, key at 4 puts
-                                // the point 40% of the way from (x1,y1).
-                                newX = x1 + (x2 - x1) * ((klsS - s1) / (s2 - s1));
-                                newY = y1 + (y2 - y1) * ((klsS - s1) / (s2 - s1));
-
-                                var newPoint = new Vec3(newX, newY);
-
-                                slopeRefLine.Add(newPoint);
-                                slopePoints.Add('S');
-                                klsSValue = klsS;
-                                divided = true;
+                                // After a split, interpolation continues from the inserted
+                                // point, so the later key is placed on the remaining part of
+                                // the segment.
+                                x1 = newX;
+                                y1 = newY;
+                                s1 = klsSValue;
                             }
 
+                            // Linear interpolation by s. Example: s1=0, s2=10, key at 4 puts
+                            // the point 40% of the way from (x1,y1).
+                            newX = x1 + (x2 - x1) * ((klsS - s1) / (s2 - s1));
+                            newY = y1 + (y2 - y1) * ((klsS - s1) / (s2 - s1));
+
+                            var newPoint = new Vec3(newX, newY);
+
+                            slopeRefLine.Add(newPoint);
+                            slopePoints.Add('S');
+                            klsSValue = klsS;
+                            divided = true;
                         }
                     }
 

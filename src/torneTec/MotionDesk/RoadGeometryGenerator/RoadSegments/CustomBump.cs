@@ -14,11 +14,16 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.RoadSegments
     class CustomBump : Bump
     {
         /// <summary>
-        /// Values are appended, so calling this twice adds rows instead of replacing the grid. The
-        /// map is rebuilt over every stored d and s.
+        /// Replaces the grid: the map is rebuilt over the given d and s values.
         /// </summary>
         public void SetInfo(List<double> sValues, List<double> dValues)
         {
+            m_sValues.Clear();
+            m_dValues.Clear();
+            m_vvMap.Clear();
+            m_vvMapActual.Clear();
+            m_vvMap0.Clear();
+            m_vvMapBase.Clear();
             for (int i = 0; i < sValues.Count; i++)
                 m_sValues.Add(sValues[i]);
 

@@ -5,6 +5,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 	using System;
 	using System.Collections;
 	using System.Collections.Generic;
+	using System.Globalization;
 	using System.Linq;
 	using System.Windows;
 	using System.Xml.Linq;
@@ -131,10 +132,10 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 					switch (BpName)
 					{
 						case "S":
-							s = Convert.ToDouble(value);
+							s = Convert.ToDouble(value, CultureInfo.InvariantCulture);
 							break;
 						case "Angle":
-							height = Convert.ToDouble(value);
+							height = Convert.ToDouble(value, CultureInfo.InvariantCulture);
 							break;
 					}
 				}
@@ -150,13 +151,11 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 		/// <returns></returns>
 		public List<XmlEnvironmentSection> parseEnvironmentSection()
 		{
-			List<XNode> ieEnvironmentSections = (from x in this.xdoc.Descendants()
+			List<XElement> ieEnvironmentSections = (from x in this.xdoc.Descendants()
 												 where x.Name.LocalName == "EnvironmentSection"
-												 select x.Nodes()).SelectMany(x => x).ToList();
+												 select x.Elements()).SelectMany(x => x).ToList();
 
 			List<XmlEnvironmentSection> listEnvironmentSection = new List<XmlEnvironmentSection>();
-			// Casting each node to XElement means that a text or comment node directly inside
-			// EnvironmentSection would throw InvalidCastException.
 			foreach (XElement item in ieEnvironmentSections)
 			{
 				//// parse only those Environmentsections has child element
@@ -181,7 +180,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 								objEnvironmentSection.name = value;
 								break;
 							case "Length":
-								objEnvironmentSection.length = Convert.ToDouble(value);
+								objEnvironmentSection.length = Convert.ToDouble(value, CultureInfo.InvariantCulture);
 								break;
 							case "DownToGround":
 								// Only the exact lowercase "true" sets the flag. Any other text,
@@ -198,10 +197,10 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 
 								break;
 							case "Height":
-								objEnvironmentSection.height = Convert.ToDouble(value);
+								objEnvironmentSection.height = Convert.ToDouble(value, CultureInfo.InvariantCulture);
 								break;
 							case "Margin":
-								objEnvironmentSection.margin = Convert.ToDouble(value);
+								objEnvironmentSection.margin = Convert.ToDouble(value, CultureInfo.InvariantCulture);
 								break;
 						}
 					}
@@ -281,10 +280,10 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 							switch (StartPointName)
 							{
 								case "X":
-									startPointX = Convert.ToDouble(startPoint.ElementAt(j).Value);
+									startPointX = Convert.ToDouble(startPoint.ElementAt(j).Value, CultureInfo.InvariantCulture);
 									break;
 								case "Y":
-									startPointY = Convert.ToDouble(startPoint.ElementAt(j).Value);
+									startPointY = Convert.ToDouble(startPoint.ElementAt(j).Value, CultureInfo.InvariantCulture);
 									break;
 							}
 						}
@@ -367,7 +366,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 					{
 						// More Column elements than ColumnCount, or more values than RowCount,
 						// throws IndexOutOfRangeException.
-						table[tokenRow, i] = Convert.ToDouble(ieColumnsElements.ElementAt(i).Value);
+						table[tokenRow, i] = Convert.ToDouble(ieColumnsElements.ElementAt(i).Value, CultureInfo.InvariantCulture);
 					}
 				}
 			}
@@ -411,35 +410,35 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 							switch (_BpName)
 							{
 								case "X":
-									startPointX = Convert.ToDouble(startPoint.ElementAt(j).Value);
+									startPointX = Convert.ToDouble(startPoint.ElementAt(j).Value, CultureInfo.InvariantCulture);
 									break;
 								case "Y":
-									startPointY = Convert.ToDouble(startPoint.ElementAt(j).Value);
+									startPointY = Convert.ToDouble(startPoint.ElementAt(j).Value, CultureInfo.InvariantCulture);
 									break;
 							}
 						}
 
 						break;
 					case "Length":
-						length = Convert.ToDouble(value);
+						length = Convert.ToDouble(value, CultureInfo.InvariantCulture);
 						break;
 					case "Width":
-						width = Convert.ToDouble(value);
+						width = Convert.ToDouble(value, CultureInfo.InvariantCulture);
 						break;
 					case "Distance":
-						distance = Convert.ToDouble(value);
+						distance = Convert.ToDouble(value, CultureInfo.InvariantCulture);
 						break;
 					case "Height":
-						height = Convert.ToDouble(value);
+						height = Convert.ToDouble(value, CultureInfo.InvariantCulture);
 						break;
 					case "InitialOffset":
-						initialOffset = Convert.ToDouble(value);
+						initialOffset = Convert.ToDouble(value, CultureInfo.InvariantCulture);
 						break;
 					case "ProfileCount":
 						profilecount = Convert.ToInt32(value);
 						break;
 					case "ProfileLength":
-						profileLength = Convert.ToDouble(value);
+						profileLength = Convert.ToDouble(value, CultureInfo.InvariantCulture);
 						break;
 				}
 			}
@@ -484,38 +483,38 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 							switch (_BpName)
 							{
 								case "X":
-									startPointX = Convert.ToDouble(startPoint.ElementAt(j).Value);
+									startPointX = Convert.ToDouble(startPoint.ElementAt(j).Value, CultureInfo.InvariantCulture);
 									break;
 								case "Y":
-									startPointY = Convert.ToDouble(startPoint.ElementAt(j).Value);
+									startPointY = Convert.ToDouble(startPoint.ElementAt(j).Value, CultureInfo.InvariantCulture);
 									break;
 							}
 						}
 
 						break;
 					case "Length":
-						length = Convert.ToDouble(value);
+						length = Convert.ToDouble(value, CultureInfo.InvariantCulture);
 						break;
 					case "Width":
-						width = Convert.ToDouble(value);
+						width = Convert.ToDouble(value, CultureInfo.InvariantCulture);
 						break;
 					case "Distance":
-						distance = Convert.ToDouble(value);
+						distance = Convert.ToDouble(value, CultureInfo.InvariantCulture);
 						break;
 					case "Height":
-						height = Convert.ToDouble(value);
+						height = Convert.ToDouble(value, CultureInfo.InvariantCulture);
 						break;
 					case "InitialOffset":
-						initialOffset = Convert.ToDouble(value);
+						initialOffset = Convert.ToDouble(value, CultureInfo.InvariantCulture);
 						break;
 					case "ProfileCount":
 						profilecount = Convert.ToInt32(value);
 						break;
 					case "ProfileLength":
-						profileLength = Convert.ToDouble(value);
+						profileLength = Convert.ToDouble(value, CultureInfo.InvariantCulture);
 						break;
 					case "Angle":
-						angle = Convert.ToDouble(value);
+						angle = Convert.ToDouble(value, CultureInfo.InvariantCulture);
 						break;
 				}
 			}
@@ -546,13 +545,13 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 					switch (BpName)
 					{
 						case "S":
-							bpS = Convert.ToDouble(value);
+							bpS = Convert.ToDouble(value, CultureInfo.InvariantCulture);
 							break;
 						case "H":
-							h = Convert.ToDouble(value);
+							h = Convert.ToDouble(value, CultureInfo.InvariantCulture);
 							break;
 						case "TransitionLength":
-							tlen = Convert.ToDouble(value);
+							tlen = Convert.ToDouble(value, CultureInfo.InvariantCulture);
 							break;
 					}
 				}
@@ -585,25 +584,25 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 							objLaneSection.name = ielaneSectionElements.ElementAt(i).Value;
 							break;
 						case "BorderWidth":
-							objLaneSection.borderwidth = Convert.ToDouble(ielaneSectionElements.ElementAt(i).Value);
+							objLaneSection.borderwidth = Convert.ToDouble(ielaneSectionElements.ElementAt(i).Value, CultureInfo.InvariantCulture);
 							// A single BorderWidth seeds both the left and right border widths.
 							// CalculateLineInterpolation later widens them separately.
 							objLaneSection.Leftborderwidth = objLaneSection.borderwidth;
 							objLaneSection.Rightborderwidth = objLaneSection.borderwidth;
 							break;
 						case "Length":
-							objLaneSection.length = Convert.ToDouble(ielaneSectionElements.ElementAt(i).Value);
+							objLaneSection.length = Convert.ToDouble(ielaneSectionElements.ElementAt(i).Value, CultureInfo.InvariantCulture);
 							break;
 						case "OffsetReferenceLine":
-							objLaneSection.offsetReferenceLine = Convert.ToDouble(ielaneSectionElements.ElementAt(i).Value);
+							objLaneSection.offsetReferenceLine = Convert.ToDouble(ielaneSectionElements.ElementAt(i).Value, CultureInfo.InvariantCulture);
 							break;
 						case "TransitionLength":
-							objLaneSection.transitionLength = Convert.ToDouble(ielaneSectionElements.ElementAt(i).Value);
+							objLaneSection.transitionLength = Convert.ToDouble(ielaneSectionElements.ElementAt(i).Value, CultureInfo.InvariantCulture);
 							break;
 						// Both spellings of the transition length element are accepted and fill
 						// the same field. Whichever appears last wins.
 						case "TransisionLength":
-							objLaneSection.transitionLength = Convert.ToDouble(ielaneSectionElements.ElementAt(i).Value); // ASM
+							objLaneSection.transitionLength = Convert.ToDouble(ielaneSectionElements.ElementAt(i).Value, CultureInfo.InvariantCulture); // ASM
 							break;
 					}
 				}
@@ -639,7 +638,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 			List<XElement> ieCenterLane = (from x in xe.Descendants()
 										   where x.Name.LocalName == "CenterLane"
 										   select x.Elements()).SelectMany(x => x).ToList();
-			Centerlane objCenterlane = new Centerlane();
+			Centerlane objCenterlane = new Centerlane { leftLineProperty = new LeftLineProperty(), rightLineProperty = new RightLineProperty() };
 
 			foreach (XElement item in ieCenterLane)
 			{
@@ -659,7 +658,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 
 					case "Width":
 						{
-							objCenterlane.width = Convert.ToDouble(item.Value);
+							objCenterlane.width = Convert.ToDouble(item.Value, CultureInfo.InvariantCulture);
 							break;
 						}
 				}
@@ -689,19 +688,19 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 
 							case "Width":
 								{
-									objLeftLineProperty.width = Convert.ToDouble(item1.Value);
+									objLeftLineProperty.width = Convert.ToDouble(item1.Value, CultureInfo.InvariantCulture);
 									break;
 								}
 
 							case "Gap":
 								{
-									objLeftLineProperty.gap = Convert.ToDouble(item1.Value);
+									objLeftLineProperty.gap = Convert.ToDouble(item1.Value, CultureInfo.InvariantCulture);
 									break;
 								}
 
 							case "Length":
 								{
-									objLeftLineProperty.length = Convert.ToDouble(item1.Value); // addition of gap later performed
+									objLeftLineProperty.length = Convert.ToDouble(item1.Value, CultureInfo.InvariantCulture); // addition of gap later performed
 									break;
 								}
 
@@ -783,19 +782,19 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 
 							case "Width":
 								{
-									objRightLineProperty.width = Convert.ToDouble(item1.Value);
+									objRightLineProperty.width = Convert.ToDouble(item1.Value, CultureInfo.InvariantCulture);
 									break;
 								}
 
 							case "Gap":
 								{
-									objRightLineProperty.gap = Convert.ToDouble(item1.Value);
+									objRightLineProperty.gap = Convert.ToDouble(item1.Value, CultureInfo.InvariantCulture);
 									break;
 								}
 
 							case "Length":
 								{
-									objRightLineProperty.length = Convert.ToDouble(item1.Value); // addition of gap later performed
+									objRightLineProperty.length = Convert.ToDouble(item1.Value, CultureInfo.InvariantCulture); // addition of gap later performed
 									break;
 								}
 
@@ -942,7 +941,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 			foreach (XElement item in ieLanes)
 			{
 				IEnumerable<XElement> ieBasicLaneElements = item.Elements();
-				Lane objLane = new Lane();
+				Lane objLane = new Lane { outerLineProperty = new OuterLineProperty() };
 				for (int i = 0; i < ieBasicLaneElements.Count(); i++)
 				{
 					string name = ieBasicLaneElements.ElementAt(i).Name.LocalName;
@@ -955,12 +954,12 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 							objLane.laneindex = Convert.ToInt32(ieBasicLaneElements.ElementAt(i).Value);
 							break;
 						case "Width":
-							objLane.width = Convert.ToDouble(ieBasicLaneElements.ElementAt(i).Value);
+							objLane.width = Convert.ToDouble(ieBasicLaneElements.ElementAt(i).Value, CultureInfo.InvariantCulture);
 							break;
 					}
 
 					// Any child of a lane that has child elements is parsed as an outer line
-					// property. A lane whose line element is missing keeps outerLineProperty null.
+					// property. A lane whose line element is missing keeps a default one.
 					if (ieBasicLaneElements.ElementAt(i).HasElements)
 					{
 						OuterLineProperty objLineProperty = new OuterLineProperty();
@@ -973,13 +972,13 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 									objLineProperty.texturename = ieOuterLineProperty.ElementAt(j).Value;
 									break;
 								case "Width":
-									objLineProperty.width = float.Parse(ieOuterLineProperty.ElementAt(j).Value);
+									objLineProperty.width = float.Parse(ieOuterLineProperty.ElementAt(j).Value, CultureInfo.InvariantCulture);
 									break;
 								case "Gap":
-									objLineProperty.gap = Convert.ToDouble(ieOuterLineProperty.ElementAt(j).Value);
+									objLineProperty.gap = Convert.ToDouble(ieOuterLineProperty.ElementAt(j).Value, CultureInfo.InvariantCulture);
 									break;
 								case "Length":
-									objLineProperty.length = Convert.ToDouble(ieOuterLineProperty.ElementAt(j).Value);
+									objLineProperty.length = Convert.ToDouble(ieOuterLineProperty.ElementAt(j).Value, CultureInfo.InvariantCulture);
 									break;
 								case "ID":
 									objLineProperty.id = ieOuterLineProperty.ElementAt(j).Value;
@@ -1088,13 +1087,13 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 						additionalOuterLineProperty.texturename = ieAdditonalOuterLineProperty.ElementAt(j1).Value;
 						break;
 					case "Width":
-						additionalOuterLineProperty.width = Convert.ToDouble(ieAdditonalOuterLineProperty.ElementAt(j1).Value);
+						additionalOuterLineProperty.width = Convert.ToDouble(ieAdditonalOuterLineProperty.ElementAt(j1).Value, CultureInfo.InvariantCulture);
 						break;
 					case "Gap":
-						additionalOuterLineProperty.gap = Convert.ToDouble(ieAdditonalOuterLineProperty.ElementAt(j1).Value);
+						additionalOuterLineProperty.gap = Convert.ToDouble(ieAdditonalOuterLineProperty.ElementAt(j1).Value, CultureInfo.InvariantCulture);
 						break;
 					case "Length":
-						additionalOuterLineProperty.length = Convert.ToDouble(ieAdditonalOuterLineProperty.ElementAt(j1).Value);
+						additionalOuterLineProperty.length = Convert.ToDouble(ieAdditonalOuterLineProperty.ElementAt(j1).Value, CultureInfo.InvariantCulture);
 						break;
 					case "ID":
 						additionalOuterLineProperty.id = ieAdditonalOuterLineProperty.ElementAt(j1).Value;
@@ -1191,7 +1190,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 						objStraight.name = ieSegments.ElementAt(i).Value;
 						break;
 					case "Length":
-						objStraight.length = Convert.ToDouble(ieSegments.ElementAt(i).Value);
+						objStraight.length = Convert.ToDouble(ieSegments.ElementAt(i).Value, CultureInfo.InvariantCulture);
 						break;
 				}
 			}
@@ -1216,10 +1215,10 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 						objCircular.name = ieSegments.ElementAt(i).Value;
 						break;
 					case "Length":
-						objCircular.length = Convert.ToDouble(ieSegments.ElementAt(i).Value);
+						objCircular.length = Convert.ToDouble(ieSegments.ElementAt(i).Value, CultureInfo.InvariantCulture);
 						break;
 					case "Radius":
-						objCircular.radius = Convert.ToDouble(ieSegments.ElementAt(i).Value);
+						objCircular.radius = Convert.ToDouble(ieSegments.ElementAt(i).Value, CultureInfo.InvariantCulture);
 						break;
 				}
 			}
@@ -1244,7 +1243,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 						objClothoid.name = ieSegments.ElementAt(i).Value;
 						break;
 					case "Length":
-						objClothoid.length = Convert.ToDouble(ieSegments.ElementAt(i).Value);
+						objClothoid.length = Convert.ToDouble(ieSegments.ElementAt(i).Value, CultureInfo.InvariantCulture);
 						break;
 					case "Radius":
 						{
@@ -1256,7 +1255,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 							}
 							else
 							{
-								objClothoid.radius = Convert.ToDouble(ieSegments.ElementAt(i).Value);
+								objClothoid.radius = Convert.ToDouble(ieSegments.ElementAt(i).Value, CultureInfo.InvariantCulture);
 								// A numeric radius clears sradius, so an empty sradius means
 								// radius is valid.
 								objClothoid.sradius = string.Empty;
@@ -1297,39 +1296,39 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 						// A and the other coefficients take exactly the first two child values in
 						// document order, and their element names are ignored. Fewer than two
 						// children throws.
-						double a = Convert.ToDouble(ieSplineParamA.ElementAt(0).Value);
-						double b = Convert.ToDouble(ieSplineParamA.ElementAt(1).Value);
+						double a = Convert.ToDouble(ieSplineParamA.ElementAt(0).Value, CultureInfo.InvariantCulture);
+						double b = Convert.ToDouble(ieSplineParamA.ElementAt(1).Value, CultureInfo.InvariantCulture);
 						objSpline.A = new double[] { a, b };
 						break;
 					case "B":
 						IEnumerable<XElement> ieSplineParamB = ieSegments.ElementAt(i).Elements();
-						a = Convert.ToDouble(ieSplineParamB.ElementAt(0).Value);
-						b = Convert.ToDouble(ieSplineParamB.ElementAt(1).Value);
+						a = Convert.ToDouble(ieSplineParamB.ElementAt(0).Value, CultureInfo.InvariantCulture);
+						b = Convert.ToDouble(ieSplineParamB.ElementAt(1).Value, CultureInfo.InvariantCulture);
 						objSpline.B = new double[] { a, b };
 						break;
 					case "C":
 						IEnumerable<XElement> ieSplineParamC = ieSegments.ElementAt(i).Elements();
-						a = Convert.ToDouble(ieSplineParamC.ElementAt(0).Value);
-						b = Convert.ToDouble(ieSplineParamC.ElementAt(1).Value);
+						a = Convert.ToDouble(ieSplineParamC.ElementAt(0).Value, CultureInfo.InvariantCulture);
+						b = Convert.ToDouble(ieSplineParamC.ElementAt(1).Value, CultureInfo.InvariantCulture);
 						objSpline.C = new double[] { a, b };
 						break;
 					case "D":
 						IEnumerable<XElement> ieSplineParamD = ieSegments.ElementAt(i).Elements();
-						a = Convert.ToDouble(ieSplineParamD.ElementAt(0).Value);
-						b = Convert.ToDouble(ieSplineParamD.ElementAt(1).Value);
+						a = Convert.ToDouble(ieSplineParamD.ElementAt(0).Value, CultureInfo.InvariantCulture);
+						b = Convert.ToDouble(ieSplineParamD.ElementAt(1).Value, CultureInfo.InvariantCulture);
 						objSpline.D = new double[] { a, b };
 						break;
 					case "RelativeEndVector":
 						IEnumerable<XElement> ieRelativeEndVector = ieSegments.ElementAt(i).Elements();
-						a = Convert.ToDouble(ieRelativeEndVector.ElementAt(0).Value);
-						b = Convert.ToDouble(ieRelativeEndVector.ElementAt(1).Value);
+						a = Convert.ToDouble(ieRelativeEndVector.ElementAt(0).Value, CultureInfo.InvariantCulture);
+						b = Convert.ToDouble(ieRelativeEndVector.ElementAt(1).Value, CultureInfo.InvariantCulture);
 						// The end vector takes the first three child values. Fewer than three
 						// throws.
-						double c = Convert.ToDouble(ieRelativeEndVector.ElementAt(2).Value);
+						double c = Convert.ToDouble(ieRelativeEndVector.ElementAt(2).Value, CultureInfo.InvariantCulture);
 						objSpline.relativeEndVector = new double[] { a, b, c };
 						break;
 					case "Length":
-						objSpline.length = Convert.ToDouble(ieSegments.ElementAt(i).Value);
+						objSpline.length = Convert.ToDouble(ieSegments.ElementAt(i).Value, CultureInfo.InvariantCulture);
 						break;
 				}
 			}
@@ -1387,8 +1386,8 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 				if (roadName.Name.LocalName.Equals("Road"))
 				{
 					// Road entries are resolved relative to the network file's directory. The
-					// paths are joined with a backslash and are not checked for existence.
-					string wholepath = System.IO.Path.GetDirectoryName(xmlFileName) + "\\" + roadName.Value.ToString();
+					// paths are not checked for existence.
+					string wholepath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(xmlFileName), roadName.Value.ToString());
 					arrListRoadNetwork.Add(wholepath);
 				}
 			}
@@ -1402,9 +1401,9 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 		/// <returns></returns>
 		public List<xmlSurfaceConditionMaps> GetSurfaceCoditionMaps()
 		{
-			List<XNode> leftWaist = (from x in this.xdoc.Descendants()
+			List<XElement> leftWaist = (from x in this.xdoc.Descendants()
 									 where x.Name.LocalName == "Maps"
-									 select x.Nodes()).SelectMany(x => x).ToList();
+									 select x.Elements()).SelectMany(x => x).ToList();
 
 			List<xmlSurfaceConditionMaps> lstmaps = new List<xmlSurfaceConditionMaps>();
 			string tire = " ";
@@ -1436,20 +1435,20 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 									switch (StartPoint.ElementAt(j).Name.LocalName)
 									{
 										case "X":
-											objmaps.X = Convert.ToDouble(StartPoint.ElementAt(j).Value);
+											objmaps.X = Convert.ToDouble(StartPoint.ElementAt(j).Value, CultureInfo.InvariantCulture);
 											break;
 										case "Y":
-											objmaps.Y = Convert.ToDouble(StartPoint.ElementAt(j).Value);
+											objmaps.Y = Convert.ToDouble(StartPoint.ElementAt(j).Value, CultureInfo.InvariantCulture);
 											break;
 									}
 								}
 
 								break;
 							case "Length":
-								objmaps.length = Convert.ToDouble(ieMapElements.ElementAt(i).Value);
+								objmaps.length = Convert.ToDouble(ieMapElements.ElementAt(i).Value, CultureInfo.InvariantCulture);
 								break;
 							case "Width":
-								objmaps.width = Convert.ToDouble(ieMapElements.ElementAt(i).Value);
+								objmaps.width = Convert.ToDouble(ieMapElements.ElementAt(i).Value, CultureInfo.InvariantCulture);
 								break;
 							case "Tireparameter":
 								objmaps.Tireparameter = ieMapElements.ElementAt(i).Value;
@@ -1607,9 +1606,9 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 		/// <param name="Column">The column.</param>
 		public void GetRoadSurfaceTextureIndex(ref int Row, ref int Column)
 		{
-			List<XNode> leftWaist = (from x in this.xdoc.Descendants()
+			List<XElement> leftWaist = (from x in this.xdoc.Descendants()
 									 where x.Name.LocalName == "SurfaceCondition"
-									 select x.Nodes()).SelectMany(x => x).ToList();
+									 select x.Elements()).SelectMany(x => x).ToList();
 			string friction = " ";
 			string TireParameter = " ";
 
