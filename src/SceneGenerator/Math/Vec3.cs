@@ -217,27 +217,27 @@ namespace SceneGenerator.Math
 		/// </summary>
 		public Vec3 GetNormal (ref Vec3 target, double length)
 		{
-			double normal0 = target.x - x;
-			double normal1 = target.y - y;
+			double directionX = target.x - x;
+			double directionY = target.y - y;
 
-			double tempTan3 = -normal1;
-			double tempTan2 = normal0;
-			double norm = System.Math.Sqrt (tempTan3 * tempTan3 + tempTan2 * tempTan2);
+			double normalX = -directionY;
+			double normalY = directionX;
+			double norm = System.Math.Sqrt (normalX * normalX + normalY * normalY);
 			if (norm == 0)
 			{
 				return new Vec3 (0.0, 0.0, target.z);
 			}
-			tempTan3 *= length / norm;
-			tempTan2 *= length / norm;
+			normalX *= length / norm;
+			normalY *= length / norm;
 			
-			return new Vec3 (tempTan3, tempTan2, target.z);
+			return new Vec3 (normalX, normalY, target.z);
 		}
 		
 		public Vec3 Polar (double theta, double radius)
 		{
-			double sPolarX_8 = radius * System.Math.Cos (theta);
-			double sPolarY_9 = radius * System.Math.Sin (theta);
-			return new Vec3 (sPolarX_8, sPolarY_9);
+			double polarX = radius * System.Math.Cos (theta);
+			double polarY = radius * System.Math.Sin (theta);
+			return new Vec3 (polarX, polarY);
 		}
 		
 		/// <summary>
@@ -412,10 +412,10 @@ namespace SceneGenerator.Math
     private void vector_normalize(ref Vec3 c)
     {
 
-      double num = System.Math.Sqrt((double)(c.x * c.x + c.y * c.y + c.z * c.z));
+      double length = System.Math.Sqrt(c.x * c.x + c.y * c.y + c.z * c.z);
       // A near-zero vector is replaced by a unit axis picked from its largest component, so the
       // result always has unit length.
-      if (System.Math.Abs(num) < 0.00001)
+      if (System.Math.Abs(length) < 0.00001)
       {
         if (c.x >= c.y && c.x >= c.z)
         {
@@ -433,10 +433,10 @@ namespace SceneGenerator.Math
         c.y = c.x = 0.0;
         return;
       }
-      double num2 = 1.0 / num;
-      c.x *= num2;
-      c.y *= num2;
-      c.z *= num2;
+      double inverseLength = 1.0 / length;
+      c.x *= inverseLength;
+      c.y *= inverseLength;
+      c.z *= inverseLength;
     }
 
 

@@ -603,12 +603,12 @@ namespace SceneGenerator.Geometries.Source
 			RPlot2.Clone(ref RPlot, -1.0, 0, 0, ref slopeManager);
 			LPlot2.index = 51;
 			RPlot2.index = 51;
-			int batterLength=0;
+			int batterIndex=0;
 
 			double dis = 0.0;
 			double dis1 = 0.0;
 			double dis2 = 0.0;
-			double dis3 = listBatter[batterLength].length - 0.1;
+			double batterEnd = listBatter[batterIndex].length - 0.1;
 
 
 			for (int k = 0; k < LPlot.Points.Count; k++)
@@ -632,18 +632,18 @@ namespace SceneGenerator.Geometries.Source
 				dis2 = LPlot2.points[k].y;
 				// Moves to the next environment section when the distance passes the end of the
 				// current one; the last section stays in force to the end.
-				if (dis >= dis3-1&&batterLength<listBatter.Count-1)
+				if (dis >= batterEnd-1&&batterIndex<listBatter.Count-1)
 				{
-					batterLength++;
-					dis3 = dis3 + listBatter[batterLength].length;
+					batterIndex++;
+					batterEnd = batterEnd + listBatter[batterIndex].length;
 				}
 
 				// A non-negative height lowers the outer edge, never below z = 0; a negative
 				// height puts it at z = 0.
-				if (listBatter[batterLength].height >= 0)
+				if (listBatter[batterIndex].height >= 0)
 				{
-					LPlot2.points[k].z = LPlot2.points[k].z - listBatter[batterLength].height;
-					RPlot2.points[k].z = RPlot2.points[k].z - listBatter[batterLength].height;
+					LPlot2.points[k].z = LPlot2.points[k].z - listBatter[batterIndex].height;
+					RPlot2.points[k].z = RPlot2.points[k].z - listBatter[batterIndex].height;
 					if (LPlot2.points[k].z < 0)
 					{
 						LPlot2.points[k].z = 0;
@@ -652,19 +652,19 @@ namespace SceneGenerator.Geometries.Source
 					{
 						RPlot2.points[k].z = 0;
 					}
-					LPlot2.points[k].x = LPlot.points[k].x + (LPlot2.points[k].x - LPlot.points[k].x) * listBatter[batterLength].margin;
-					RPlot2.points[k].x = RPlot.points[k].x + (RPlot2.points[k].x - RPlot.points[k].x) * listBatter[batterLength].margin;
-					LPlot2.points[k].y = LPlot.points[k].y + (LPlot2.points[k].y - LPlot.points[k].y) * listBatter[batterLength].margin;
-					RPlot2.points[k].y = RPlot.points[k].y + (RPlot2.points[k].y - RPlot.points[k].y) * listBatter[batterLength].margin;
+					LPlot2.points[k].x = LPlot.points[k].x + (LPlot2.points[k].x - LPlot.points[k].x) * listBatter[batterIndex].margin;
+					RPlot2.points[k].x = RPlot.points[k].x + (RPlot2.points[k].x - RPlot.points[k].x) * listBatter[batterIndex].margin;
+					LPlot2.points[k].y = LPlot.points[k].y + (LPlot2.points[k].y - LPlot.points[k].y) * listBatter[batterIndex].margin;
+					RPlot2.points[k].y = RPlot.points[k].y + (RPlot2.points[k].y - RPlot.points[k].y) * listBatter[batterIndex].margin;
 				}
 				else
 				{
 					LPlot2.points[k].z = 0;
 					RPlot2.points[k].z = 0;
-					LPlot2.points[k].x = LPlot.points[k].x + (LPlot2.points[k].x - LPlot.points[k].x) * listBatter[batterLength].margin;
-					RPlot2.points[k].x = RPlot.points[k].x + (RPlot2.points[k].x - RPlot.points[k].x) * listBatter[batterLength].margin;
-					LPlot2.points[k].y = LPlot.points[k].y + (LPlot2.points[k].y - LPlot.points[k].y) * listBatter[batterLength].margin;
-					RPlot2.points[k].y = RPlot.points[k].y + (RPlot2.points[k].y - RPlot.points[k].y) * listBatter[batterLength].margin;
+					LPlot2.points[k].x = LPlot.points[k].x + (LPlot2.points[k].x - LPlot.points[k].x) * listBatter[batterIndex].margin;
+					RPlot2.points[k].x = RPlot.points[k].x + (RPlot2.points[k].x - RPlot.points[k].x) * listBatter[batterIndex].margin;
+					LPlot2.points[k].y = LPlot.points[k].y + (LPlot2.points[k].y - LPlot.points[k].y) * listBatter[batterIndex].margin;
+					RPlot2.points[k].y = RPlot.points[k].y + (RPlot2.points[k].y - RPlot.points[k].y) * listBatter[batterIndex].margin;
 				}
 			}
 			// Order right outer, right, left, left outer; AddBatterVertices draws quads between

@@ -925,43 +925,43 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator
             Vec3 p21 = new Vec3(LaneSection.BatterPlots[2].points[0].x, LaneSection.BatterPlots[2].points[0].y, LaneSection.BatterPlots[2].points[0].z);
             Vec3 p11 = new Vec3(LaneSection.BatterPlots[3].points[0].x, LaneSection.BatterPlots[3].points[0].y, LaneSection.BatterPlots[3].points[0].z);
 
-            int p2 = LaneSection.BatterPlots[0].points.Count - 1;
-            int p1 = LaneSection.BatterPlots[0].points.Count - 2;
+            int lastIndex = LaneSection.BatterPlots[0].points.Count - 1;
+            int beforeLastIndex = LaneSection.BatterPlots[0].points.Count - 2;
 
 
-            Vec3 p30 = new Vec3(LaneSection.BatterPlots[0].points[p2].x, LaneSection.BatterPlots[0].points[p2].y, LaneSection.BatterPlots[0].points[p2].z);
-            Vec3 p31 = new Vec3(LaneSection.BatterPlots[3].points[p2].x, LaneSection.BatterPlots[3].points[p2].y, LaneSection.BatterPlots[3].points[p2].z);
+            Vec3 p30 = new Vec3(LaneSection.BatterPlots[0].points[lastIndex].x, LaneSection.BatterPlots[0].points[lastIndex].y, LaneSection.BatterPlots[0].points[lastIndex].z);
+            Vec3 p31 = new Vec3(LaneSection.BatterPlots[3].points[lastIndex].x, LaneSection.BatterPlots[3].points[lastIndex].y, LaneSection.BatterPlots[3].points[lastIndex].z);
 
-            Vec3 p00 = new Vec3(LaneSection.BatterPlots[0].points[p1].x, LaneSection.BatterPlots[0].points[p1].y, LaneSection.BatterPlots[0].points[p1].z);
-            Vec3 p01 = new Vec3(LaneSection.BatterPlots[3].points[p1].x, LaneSection.BatterPlots[3].points[p1].y, LaneSection.BatterPlots[3].points[p1].z);
+            Vec3 p00 = new Vec3(LaneSection.BatterPlots[0].points[beforeLastIndex].x, LaneSection.BatterPlots[0].points[beforeLastIndex].y, LaneSection.BatterPlots[0].points[beforeLastIndex].z);
+            Vec3 p01 = new Vec3(LaneSection.BatterPlots[3].points[beforeLastIndex].x, LaneSection.BatterPlots[3].points[beforeLastIndex].y, LaneSection.BatterPlots[3].points[beforeLastIndex].z);
 
             Vec3 temp11 = new Vec3();
             Vec3 temp01 = new Vec3();
             temp11 = Vec3.Intersect(ref p10, ref p11, ref p01, ref p31);
             temp01 = Vec3.Intersect(ref p10, ref p11, ref p00, ref p30);
 
-            LaneSection.BatterPlots[0].points[p2].x = temp01.x;
-            LaneSection.BatterPlots[0].points[p2].y = temp01.y;
-            LaneSection.BatterPlots[0].points[p2].z = temp01.z;
+            LaneSection.BatterPlots[0].points[lastIndex].x = temp01.x;
+            LaneSection.BatterPlots[0].points[lastIndex].y = temp01.y;
+            LaneSection.BatterPlots[0].points[lastIndex].z = temp01.z;
 
-            LaneSection.BatterPlots[3].points[p2].x = temp11.x;
-            LaneSection.BatterPlots[3].points[p2].y = temp11.y;
-            LaneSection.BatterPlots[3].points[p2].z = temp11.z;
+            LaneSection.BatterPlots[3].points[lastIndex].x = temp11.x;
+            LaneSection.BatterPlots[3].points[lastIndex].y = temp11.y;
+            LaneSection.BatterPlots[3].points[lastIndex].z = temp11.z;
             // With one lane section, every plot's last point is set to its first point. Otherwise,
             // the last section's plot ends are intersected with the line through the start points
             // of plots 1 and 2.
             if (lstLaneSection.Count == 1)
             {
-                int p200 = LaneSection.BatterPlots[0].points.Count - 1;
-                int p211 = LaneSection.BatterPlots[3].points.Count - 1;
+                int lastIndex0 = LaneSection.BatterPlots[0].points.Count - 1;
+                int lastIndex3 = LaneSection.BatterPlots[3].points.Count - 1;
 
-                LaneSection.BatterPlots[0].points[p200].x = LaneSection.BatterPlots[0].points[0].x;
-                LaneSection.BatterPlots[0].points[p200].y = LaneSection.BatterPlots[0].points[0].y;
-                LaneSection.BatterPlots[0].points[p200].z = LaneSection.BatterPlots[0].points[0].z;
+                LaneSection.BatterPlots[0].points[lastIndex0].x = LaneSection.BatterPlots[0].points[0].x;
+                LaneSection.BatterPlots[0].points[lastIndex0].y = LaneSection.BatterPlots[0].points[0].y;
+                LaneSection.BatterPlots[0].points[lastIndex0].z = LaneSection.BatterPlots[0].points[0].z;
 
-                LaneSection.BatterPlots[3].points[p211].x = LaneSection.BatterPlots[3].points[0].x;
-                LaneSection.BatterPlots[3].points[p211].y = LaneSection.BatterPlots[3].points[0].y;
-                LaneSection.BatterPlots[3].points[p211].z = LaneSection.BatterPlots[3].points[0].z;
+                LaneSection.BatterPlots[3].points[lastIndex3].x = LaneSection.BatterPlots[3].points[0].x;
+                LaneSection.BatterPlots[3].points[lastIndex3].y = LaneSection.BatterPlots[3].points[0].y;
+                LaneSection.BatterPlots[3].points[lastIndex3].z = LaneSection.BatterPlots[3].points[0].z;
                 for (int j = 0; j < m_vpLaneSections[0].Plots.Count; j++)
                 {
                     int a = m_vpLaneSections[0].Plots[j].points.Count - 1;

@@ -134,7 +134,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Math
             List<double> ActualSvalues = new List<double>();
             List<SceneGenerator.Math.Vec3> ActualRefLine = new List<SceneGenerator.Math.Vec3>();
             List<double> PlainSvalues = new List<double>();
-            List<double> TransitionSvalues = new List<double>();
+            List<double> TransitionHeights = new List<double>();
 
             ActualSvalues.Add(0);
             double currentS = 0;
@@ -215,7 +215,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Math
             double Hi1 = 0;
             double Hi2 = 0;
             double HiTemp = 0;
-            double HiTemp2 = 0;
+            double TransLength = 0;
             // The last S is rounded up so the added end height lies at or past the last sample,
             // e.g. 123.4 becomes 124.
             double maxPlainSvalue = Math.Ceiling(PlainSvalues[PlainSvalues.Count - 1]);
@@ -238,31 +238,31 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Math
                 Si2 = m_vHeights[i + 1].S;
                 Hi1 = m_vHeights[i].H;
                 Hi2 = m_vHeights[i + 1].H;
-                HiTemp2 = m_vHeights[i].TransitionLength;
-                if (HiTemp2 != 0)
+                TransLength = m_vHeights[i].TransitionLength;
+                if (TransLength != 0)
                 {
                     // Slopes are measured against the previous point, which exists here because
                     // point 0 always has zero transition length.
                     if (Hi1 > m_vHeights[i - 1].H)
                     {
-                        HiTemp = m_vHeights[i - 1].H + (Si1 - m_vHeights[i - 1].S - HiTemp2) * (Hi1 - m_vHeights[i - 1].H) / (Si1 - m_vHeights[i - 1].S);
-                        TransitionSvalues.Add(HiTemp);
+                        HiTemp = m_vHeights[i - 1].H + (Si1 - m_vHeights[i - 1].S - TransLength) * (Hi1 - m_vHeights[i - 1].H) / (Si1 - m_vHeights[i - 1].S);
+                        TransitionHeights.Add(HiTemp);
                         // The zone start height and then the zone end height are appended in
                         // pairs, in the same point order used below, where h1 steps by 2 for each
                         // point with a transition.
-                        CalculateNextTransitionHeight(Si1, Si2, HiTemp2, Hi1, Hi2, ref TransitionSvalues);
+                        CalculateNextTransitionHeight(Si1, Si2, TransLength, Hi1, Hi2, ref TransitionHeights);
                     }
                     else if (Hi1 < m_vHeights[i - 1].H)
                     {
-                        HiTemp = Hi1 + HiTemp2 * (m_vHeights[i - 1].H - Hi1) / (Si1 - m_vHeights[i - 1].S);
-                        TransitionSvalues.Add(HiTemp);
-                        CalculateNextTransitionHeight(Si1, Si2, HiTemp2, Hi1, Hi2, ref TransitionSvalues);
+                        HiTemp = Hi1 + TransLength * (m_vHeights[i - 1].H - Hi1) / (Si1 - m_vHeights[i - 1].S);
+                        TransitionHeights.Add(HiTemp);
+                        CalculateNextTransitionHeight(Si1, Si2, TransLength, Hi1, Hi2, ref TransitionHeights);
                     }
                     else if (Hi1 == m_vHeights[i - 1].H)
                     {
                         HiTemp = Hi1;
-                        TransitionSvalues.Add(HiTemp);
-                        CalculateNextTransitionHeight(Si1, Si2, HiTemp2, Hi1, Hi2, ref TransitionSvalues);
+                        TransitionHeights.Add(HiTemp);
+                        CalculateNextTransitionHeight(Si1, Si2, TransLength, Hi1, Hi2, ref TransitionHeights);
                     }
 
                 }
@@ -310,8 +310,8 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Math
                 {
                     while (PlainSvalues[j1] >= Si - Trans && PlainSvalues[j1] < Si + Trans)
                     {
-                        top = TransitionSvalues[h1];
-                        up = TransitionSvalues[h1 + 1];
+                        top = TransitionHeights[h1];
+                        up = TransitionHeights[h1 + 1];
 
                         // Slopes entering and leaving the point are derived from the zone limit
                         // heights; the parabola joins both slopes and passes through hi -
@@ -405,7 +405,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Math
 
             ActualRefLine.Clear();
             PlainSvalues.Clear();
-            TransitionSvalues.Clear();
+            TransitionHeights.Clear();
             // The road always ends with a point at the last height, placed at the duplicated final
             // reference point.
             heightsRefLine.Add(new SceneGenerator.Math.Vec3(plainRefLine[plainRefLine.Count - 1].x, plainRefLine[plainRefLine.Count - 1].y, m_vHeights[m_vHeights.Count - 1].H));

@@ -191,13 +191,12 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.RoadSegments
         {
             for (var i = 1; i < PlotMap.Count; i++)
             {
-                var num2 = PlotMap[i].points.Count;
-                for (var j = 1; j < num2; j++)
+                var numPoints = PlotMap[i].points.Count;
+                for (var j = 1; j < numPoints; j++)
                 {
                     var prevPlot = PlotMap[i - 1];
                     var plot = PlotMap[i];
-                    var num4 = j - 1;
-                    prevPlot.AddQuad(plot, num4, j, j, ref vertexPool, ref normalPool, ref textCoordPool, ref textCoord1Pool, ref colorPool, 0);
+                    prevPlot.AddQuad(plot, j - 1, j, j, ref vertexPool, ref normalPool, ref textCoordPool, ref textCoord1Pool, ref colorPool, 0);
                 }
             }
         }

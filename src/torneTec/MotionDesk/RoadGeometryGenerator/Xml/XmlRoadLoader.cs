@@ -1401,14 +1401,14 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 		/// <returns></returns>
 		public List<xmlSurfaceConditionMaps> GetSurfaceCoditionMaps()
 		{
-			List<XElement> leftWaist = (from x in this.xdoc.Descendants()
+			List<XElement> ieMaps = (from x in this.xdoc.Descendants()
 									 where x.Name.LocalName == "Maps"
 									 select x.Elements()).SelectMany(x => x).ToList();
 
 			List<xmlSurfaceConditionMaps> lstmaps = new List<xmlSurfaceConditionMaps>();
 			string tire = " ";
 
-			foreach (XElement item in leftWaist)
+			foreach (XElement item in ieMaps)
 			{
 				XNamespace xsi = "http://www.w3.org/2001/XMLSchema-instance";
 
@@ -1469,10 +1469,10 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 								}
 
 								// The index string is expected as "X.Y". A string without a dot
-								// makes right[1] throw.
-								string[] right = textureIndex.Split('.');
-								objmaps.textureIndexX = Convert.ToInt32(right[0]);
-								objmaps.textureIndexY = Convert.ToInt32(right[1]);
+								// makes rowColumn[1] throw.
+								string[] rowColumn = textureIndex.Split('.');
+								objmaps.textureIndexX = Convert.ToInt32(rowColumn[0]);
+								objmaps.textureIndexY = Convert.ToInt32(rowColumn[1]);
 
 								break;
 						}
@@ -1606,14 +1606,14 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 		/// <param name="Column">The column.</param>
 		public void GetRoadSurfaceTextureIndex(ref int Row, ref int Column)
 		{
-			List<XElement> leftWaist = (from x in this.xdoc.Descendants()
+			List<XElement> ieSurfaceCondition = (from x in this.xdoc.Descendants()
 									 where x.Name.LocalName == "SurfaceCondition"
 									 select x.Elements()).SelectMany(x => x).ToList();
 			string friction = " ";
 			string TireParameter = " ";
 
 			// When Friction or TireParameter appears more than once, the last value wins.
-			foreach (XElement item in leftWaist)
+			foreach (XElement item in ieSurfaceCondition)
 			{
 				switch (item.Name.LocalName)
 				{
@@ -1632,9 +1632,9 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 			if (!string.IsNullOrEmpty(textureIndex))
 			{
 				// The index string is split as "Row.Column".
-				string[] right = textureIndex.Split('.');
-				Row = Convert.ToInt32(right[0]);
-				Column = Convert.ToInt32(right[1]);
+				string[] rowColumn = textureIndex.Split('.');
+				Row = Convert.ToInt32(rowColumn[0]);
+				Column = Convert.ToInt32(rowColumn[1]);
 			}
 			else
 			{
