@@ -25,7 +25,7 @@ namespace RoadGeometry.Xml
         {
             atlasLineData.Clear();
             atlasRoadSurfaceData.Clear();
-            XDocument xDoc = new XDocument();
+            XDocument xDoc;
             XmlReaderSettings settings = new XmlReaderSettings();
             settings.DtdProcessing = DtdProcessing.Ignore;
             settings.XmlResolver = null;

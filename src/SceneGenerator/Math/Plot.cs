@@ -224,8 +224,7 @@ namespace SceneGenerator.Math
                     points.Add(smoothened1);                //7. Adds the point calculated in P(n-1) step i.e., if current iteration happens to be 4th loop, then the P3 calculated will be added in list
                 }
             }//8. At the end update the points list with the (n-1)th position vector of TranspPoints list i.e., P(n-1)
-            int bm = TransPoints.Count;
-            points.Add(TransPoints[bm - 1]);
+            points.Add(TransPoints[TransPoints.Count - 1]);
         }
 
         /// <summary>

@@ -91,8 +91,8 @@ namespace SceneGenerator.Geometries.Source
 			Lane tmpLane = new Lane();
 			tmpLane.width = width;
 			tmpLane.laneindex=laneindex;
-			tmpLane.mark.textIndxX= (int)Tx;
-			tmpLane.mark.textIndxY= (int)Ty;
+			tmpLane.mark.textIndxX= Tx;
+			tmpLane.mark.textIndxY= Ty;
 			tmpLane.mark.length=length;
 			tmpLane.mark.width=lwidth;
 			Lanes.Add(tmpLane);
@@ -606,8 +606,6 @@ namespace SceneGenerator.Geometries.Source
 			int batterIndex=0;
 
 			double dis = 0.0;
-			double dis1 = 0.0;
-			double dis2 = 0.0;
 			double batterEnd = listBatter[batterIndex].length - 0.1;
 
 
@@ -623,13 +621,9 @@ namespace SceneGenerator.Geometries.Source
 			{
 				if (k > 0)
 				{
-					double tmp1 = LPlot2.points[k].x;
-					double tmp2 = LPlot2.points[k].y;
 					// Distance along the road, taken from the texture u coordinate of the border.
 					dis = LPlot.textcoord[k].x;
 				}
-				dis1 = LPlot2.points[k].x;
-				dis2 = LPlot2.points[k].y;
 				// Moves to the next environment section when the distance passes the end of the
 				// current one; the last section stays in force to the end.
 				if (dis >= batterEnd-1&&batterIndex<listBatter.Count-1)
@@ -944,7 +938,6 @@ namespace SceneGenerator.Geometries.Source
 		/// </summary>
 		public static void AddBatterVertices_Normal_TextureCoord_Color(ref List<Vec3> vertexPool, ref List<Vec3> normalPool, ref List<Vec3> textCoordPool, ref List<Vec3> textCoord1Pool, ref List<Vec3> colorPool, int LOD, ref int refIndex)
 		{
-			int index = 0;
             if (BatterPlots.Count > 3)
             {
                 int numPoints = BatterPlots[0].points.Count;
@@ -963,7 +956,6 @@ namespace SceneGenerator.Geometries.Source
                         BatterPlots[2].AddQuad(BatterPlots[3], j, end, 1, ref vertexPool, ref normalPool, ref textCoordPool, ref textCoord1Pool, ref colorPool, 3);
                     }
                 }
-                index += numPoints - 1;
             }
 		}
 

@@ -216,18 +216,13 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator
             double leftMaxy = laneSection.centerLane.width / 2 + laneSection.offsetReferenceLine;
             double rightMaxy = leftMaxy - laneSection.centerLane.width;
 
-            Vec3f rightIndex;
-            rightIndex = new Vec3f((float)laneSection.centerLane.rightLineProperty.textureIndex.X, (float)laneSection.centerLane.rightLineProperty.textureIndex.Y, (float)laneSection.centerLane.rightLineProperty.width);
-            Vec3f leftIndex;
-            leftIndex = new Vec3f((float)laneSection.centerLane.leftLineProperty.textureIndex.X, (float)laneSection.centerLane.leftLineProperty.textureIndex.Y, (float)laneSection.centerLane.leftLineProperty.width);
+            Vec3f rightIndex = new Vec3f((float)laneSection.centerLane.rightLineProperty.textureIndex.X, (float)laneSection.centerLane.rightLineProperty.textureIndex.Y, (float)laneSection.centerLane.rightLineProperty.width);
+            Vec3f leftIndex = new Vec3f((float)laneSection.centerLane.leftLineProperty.textureIndex.X, (float)laneSection.centerLane.leftLineProperty.textureIndex.Y, (float)laneSection.centerLane.leftLineProperty.width);
             // leftScale receives the right line's length and rightScale the left line's length.
             // Below, rightScale is stored at leftMaxy and leftScale at rightMaxy, so each edge
             // still gets its own line's length.
-            double leftScale, rightScale;
-            leftScale = 1;
-            leftScale = laneSection.centerLane.rightLineProperty.length;
-            rightScale = 1;
-            rightScale = laneSection.centerLane.leftLineProperty.length;
+            double leftScale = laneSection.centerLane.rightLineProperty.length;
+            double rightScale = laneSection.centerLane.leftLineProperty.length;
             widths.Add(leftMaxy);
             // These dictionaries are keyed by edge position. Two edges at exactly the same
             // position make Add throw, for example when a lane has zero width.
@@ -240,12 +235,8 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator
             // The texture scale packs the line length, 1 if an additional outer line exists (0
             // otherwise), and the line's texture rotation.
             TextureScale.Add(leftMaxy, new Vec3f((float)rightScale, roadOuterLines, (float)laneSection.centerLane.leftLineProperty.textureRotation));
-            string tempColor;
-            tempColor = laneSection.centerLane.leftLineProperty.LineColor;
-            int color;
-
-            color = getTextureValue(tempColor);
-            LineColor.Add(leftMaxy, new Vec3f((float)color, 0, 0));
+            int color = getTextureValue(laneSection.centerLane.leftLineProperty.LineColor);
+            LineColor.Add(leftMaxy, new Vec3f(color, 0, 0));
             widths.Add(rightMaxy);
             TextureIndex.Add(rightMaxy, rightIndex);
             //outer lines
@@ -255,17 +246,15 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator
                 roadOuterLines = 1.0f;
             }            
             TextureScale.Add(rightMaxy, new Vec3f((float)leftScale, roadOuterLines, (float)laneSection.centerLane.rightLineProperty.textureRotation));
-            tempColor = laneSection.centerLane.rightLineProperty.LineColor;
-            color = getTextureValue(tempColor);
-            LineColor.Add(rightMaxy, new Vec3f((float)color, 0, 0));
+            color = getTextureValue(laneSection.centerLane.rightLineProperty.LineColor);
+            LineColor.Add(rightMaxy, new Vec3f(color, 0, 0));
             //write texture index for all lanes
             for (int i = 0; i < tempWidthsLeft.Count; i++)
             {
                 leftMaxy += tempWidthsLeft[i];
                 widths.Add(leftMaxy);
                 int index = leftTextIndex[i];
-                Vec3f tempIndex;
-                tempIndex = new Vec3f((float)laneSection.lstLane[index].outerLineProperty.textureIndex.X, (float)laneSection.lstLane[index].outerLineProperty.textureIndex.Y, (float)laneSection.lstLane[index].outerLineProperty.width);
+                Vec3f tempIndex = new Vec3f((float)laneSection.lstLane[index].outerLineProperty.textureIndex.X, (float)laneSection.lstLane[index].outerLineProperty.textureIndex.Y, (float)laneSection.lstLane[index].outerLineProperty.width);
 
                 TextureIndex.Add(leftMaxy, tempIndex);
                 float outerLineScale = (float)(laneSection.lstLane[index].outerLineProperty.length);
@@ -276,9 +265,8 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator
                 }
                 //outer lines
                 TextureScale.Add(leftMaxy, new Vec3f(outerLineScale, roadOuterLines, (float)laneSection.lstLane[index].outerLineProperty.textureRotation));
-                tempColor = laneSection.lstLane[index].outerLineProperty.LineColor;
-                color = getTextureValue(tempColor);
-                LineColor.Add(leftMaxy, new Vec3f((float)color, 0, 0));
+                color = getTextureValue(laneSection.lstLane[index].outerLineProperty.LineColor);
+                LineColor.Add(leftMaxy, new Vec3f(color, 0, 0));
             }
             // Right indices are sorted ascending, for example -3, -2, -1. Walking from the end
             // therefore starts with the lane nearest the centre and moves outward.
@@ -287,8 +275,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator
                 rightMaxy -= tempWidthsRight[i];
                 widths.Add(rightMaxy);
                 int index = rightTextIndex[i];
-                Vec3f tempIndex;
-                tempIndex = new Vec3f((float)laneSection.lstLane[index].outerLineProperty.textureIndex.X, (float)laneSection.lstLane[index].outerLineProperty.textureIndex.Y, (float)laneSection.lstLane[index].outerLineProperty.width);
+                Vec3f tempIndex = new Vec3f((float)laneSection.lstLane[index].outerLineProperty.textureIndex.X, (float)laneSection.lstLane[index].outerLineProperty.textureIndex.Y, (float)laneSection.lstLane[index].outerLineProperty.width);
                 TextureIndex.Add(rightMaxy, tempIndex);
                 float outerlinescale = (float)(laneSection.lstLane[index].outerLineProperty.length);
                 roadOuterLines = 0;
@@ -297,9 +284,8 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator
                     roadOuterLines = 1.0f;
                 }
                 TextureScale.Add(rightMaxy, new Vec3f(outerlinescale, roadOuterLines, (float)laneSection.lstLane[index].outerLineProperty.textureRotation));
-                tempColor = laneSection.lstLane[index].outerLineProperty.LineColor;
-                color = getTextureValue(tempColor);
-                LineColor.Add(rightMaxy, new Vec3f((float)color, 0, 0));
+                color = getTextureValue(laneSection.lstLane[index].outerLineProperty.LineColor);
+                LineColor.Add(rightMaxy, new Vec3f(color, 0, 0));
 
 
             }
@@ -319,19 +305,15 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator
 
             //add border lane widths at the end
             widths.Add(leftMaxy);
-            Vec3f left_Index = null;
             // A texture index of -1,-1 and a colour of 0 mark the border edges as carrying no
             // painted line.
-            left_Index = new Vec3f(-1, -1, 0);
-            TextureIndex.Add(leftMaxy, left_Index);
+            TextureIndex.Add(leftMaxy, new Vec3f(-1, -1, 0));
             TextureScale.Add(leftMaxy, new Vec3f(1, 0, 0));
             LineColor.Add(leftMaxy, new Vec3f(0, 0, 0));
             rightMaxy -= laneSection.Rightborderwidth;
 
             widths.Add(rightMaxy);
-            Vec3f right_Index = null;
-            right_Index = new Vec3f(-1, -1, 0);
-            TextureIndex.Add(rightMaxy, right_Index);
+            TextureIndex.Add(rightMaxy, new Vec3f(-1, -1, 0));
             TextureScale.Add(rightMaxy, new Vec3f(1, 0, 0));
             LineColor.Add(rightMaxy, new Vec3f(0, 0, 0));
 
@@ -497,7 +479,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator
                 // Points flagged 'T' are kept even without a heading change.
                 if (System.Math.Abs(plainRefLine[i].z - preAngle) < RoadSegment.mHeadingSample * System.Math.PI / 180)
                 {
-                    if (((char)segmentEndPoints[i]) == 'T')
+                    if (segmentEndPoints[i] == 'T')
                     {
                         preAngle = plainRefLine[i].z;
                         heightPoints.Add(plainRefLine[i].Clone());
@@ -507,7 +489,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator
                 else
                 {
                     preAngle = plainRefLine[i].z;
-                    heightPoints.Add((Vec3)plainRefLine[i].Clone());
+                    heightPoints.Add(plainRefLine[i].Clone());
                     heightoptimizePoints_S.Add(plainS[i]);
 
                 }
@@ -520,7 +502,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator
 
             // The dictionary keys are arc lengths, so equal positions collapse into one entry. A
             // later duplicate key is skipped rather than replacing the earlier entry.
-            heightsDbase.Add(0, (Vec3)heightPoints[0].Clone());
+            heightsDbase.Add(0, heightPoints[0].Clone());
             s1 = 0;
             double tempS = 0;
             for (int i = 1; i < heightPoints.Count; i++)
@@ -530,7 +512,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator
                 {
 
 
-                    heightsDbase.Add(heightoptimizePoints_S[i], (Vec3)heightPoints[i].Clone());
+                    heightsDbase.Add(heightoptimizePoints_S[i], heightPoints[i].Clone());
 
                     tempS = s1;
                 }
@@ -556,7 +538,6 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator
                 plainS.Add(s1);
             }
 
-            prevslope = 0;
             prevslope = slopedReferenceLine_S[0];
             slopedoptimizedReferenceLine.Add(slopedReferenceLine[0].Clone());
             slopedoptimizedReferenceLine_S.Add(plainS[0]);
@@ -566,17 +547,17 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator
                 // are always kept.
                 if (System.Math.Abs(slopedReferenceLine_S[i] - prevslope) < RoadSegment.mSlopeSample * System.Math.PI / 180)
                 {
-                    if ((char)slopedReferenceLine_Flag[i] == 'S')
+                    if (slopedReferenceLine_Flag[i] == 'S')
                     {
                         prevslope = slopedReferenceLine_S[i];
-                        slopedoptimizedReferenceLine.Add((Vec3)slopedReferenceLine[i].Clone());
+                        slopedoptimizedReferenceLine.Add(slopedReferenceLine[i].Clone());
                         slopedoptimizedReferenceLine_S.Add(plainS[i]);
                     }
                 }
                 else
                 {
                     prevslope = slopedReferenceLine_S[i];
-                    slopedoptimizedReferenceLine.Add((Vec3)slopedReferenceLine[i].Clone());
+                    slopedoptimizedReferenceLine.Add(slopedReferenceLine[i].Clone());
                     slopedoptimizedReferenceLine_S.Add(plainS[i]);
                 }
             }
@@ -597,7 +578,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator
                 if (tempS != s1)
                 {
 
-                    slopeDbase.Add(slopedoptimizedReferenceLine_S[i], (Vec3)slopedoptimizedReferenceLine[i].Clone());
+                    slopeDbase.Add(slopedoptimizedReferenceLine_S[i], slopedoptimizedReferenceLine[i].Clone());
                     tempS = s1;
                 }
             }
@@ -637,8 +618,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator
 
             foreach (double key in keys)
             {
-                double tempKey = (double)key;
-                Vec3 value = heightsDbase[tempKey];
+                Vec3 value = heightsDbase[key];
                 heightoptimizePoints.Add(value.Clone());
             }
 
@@ -935,10 +915,8 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator
             Vec3 p00 = new Vec3(LaneSection.BatterPlots[0].points[beforeLastIndex].x, LaneSection.BatterPlots[0].points[beforeLastIndex].y, LaneSection.BatterPlots[0].points[beforeLastIndex].z);
             Vec3 p01 = new Vec3(LaneSection.BatterPlots[3].points[beforeLastIndex].x, LaneSection.BatterPlots[3].points[beforeLastIndex].y, LaneSection.BatterPlots[3].points[beforeLastIndex].z);
 
-            Vec3 temp11 = new Vec3();
-            Vec3 temp01 = new Vec3();
-            temp11 = Vec3.Intersect(ref p10, ref p11, ref p01, ref p31);
-            temp01 = Vec3.Intersect(ref p10, ref p11, ref p00, ref p30);
+            Vec3 temp11 = Vec3.Intersect(ref p10, ref p11, ref p01, ref p31);
+            Vec3 temp01 = Vec3.Intersect(ref p10, ref p11, ref p00, ref p30);
 
             LaneSection.BatterPlots[0].points[lastIndex].x = temp01.x;
             LaneSection.BatterPlots[0].points[lastIndex].y = temp01.y;
@@ -965,8 +943,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator
                 for (int j = 0; j < m_vpLaneSections[0].Plots.Count; j++)
                 {
                     int a = m_vpLaneSections[0].Plots[j].points.Count - 1;
-                    Vec3 p = new Vec3();
-                    p = m_vpLaneSections[0].Plots[j].points[0];
+                    Vec3 p = m_vpLaneSections[0].Plots[j].points[0];
                     m_vpLaneSections[0].Plots[j].points[a].x = p.x;
                     m_vpLaneSections[0].Plots[j].points[a].y = p.y;
                     m_vpLaneSections[0].Plots[j].points[a].z = p.z;
@@ -977,13 +954,10 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator
             {
                 for (int j = 0; j < m_vpLaneSections[(lstLaneSection.Count - 1)].Plots.Count; j++)
                 {
-                    Vec3 p = new Vec3();
-                    Vec3 PP = new Vec3();
-                    Vec3 PP1 = new Vec3();
                     int n = m_vpLaneSections[(lstLaneSection.Count - 1)].Plots[j].Points.Count - 1;
-                    PP = m_vpLaneSections[(lstLaneSection.Count - 1)].Plots[j].Points[n];
-                    PP1 = m_vpLaneSections[(lstLaneSection.Count - 1)].Plots[j].Points[n - 1];
-                    p = Vec3.Intersect(ref p20, ref p21, ref PP, ref PP1);
+                    Vec3 PP = m_vpLaneSections[(lstLaneSection.Count - 1)].Plots[j].Points[n];
+                    Vec3 PP1 = m_vpLaneSections[(lstLaneSection.Count - 1)].Plots[j].Points[n - 1];
+                    Vec3 p = Vec3.Intersect(ref p20, ref p21, ref PP, ref PP1);
                     m_vpLaneSections[(lstLaneSection.Count - 1)].Plots[j].Points[n].x = p.x;
                     m_vpLaneSections[(lstLaneSection.Count - 1)].Plots[j].Points[n].y = p.y;
                     m_vpLaneSections[(lstLaneSection.Count - 1)].Plots[j].Points[n].z = p.z;
@@ -1011,8 +985,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator
                 double x = batterVertices[i].x;
                 double y = batterVertices[i].y;
                 double z = batterVertices[i].z;
-                double scale = 1;
-                Vec3d temp = new Vec3d(x * scale, y * scale, z * scale);
+                Vec3d temp = new Vec3d(x, y, z);
                 batterVtxArray.push_back(temp);
 
 
@@ -1208,7 +1181,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator
                 textscaleX = (float)x / 1000.0f;
                 textscaleY = (float)LaneID / 1000.0f;
                 isLaneSection = (float)width / 1000.0f;
-                IsLine = (float)0.0f;
+                IsLine = 0.0f;
                 if(secColor[i].z < 0)
                 {
                     IsLine = 1.0f;

@@ -62,8 +62,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Math
                         m_vHeights[i - 1].TransitionLength = m_vHeights[i - 1].TransitionLength - decValue;
 
                         // update the transition length to 1/2
-                        double temp = 0;
-                        temp = (m_vHeights[i - 1].TransitionLength / 2);
+                        double temp = m_vHeights[i - 1].TransitionLength / 2;
                         m_vHeights[i - 1].TransitionLength = temp;
                         m_vHeights[i].TransitionLength = temp;
                     }
@@ -356,8 +355,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Math
                                 oldS = oldS + arclength;
 
                                 v.z = correctOriginalH + correctedH * (oldS - Si) + Hc * (oldS - Si) * (oldS - Si);
-                                SceneGenerator.Math.Vec3 vLocal = v.Clone();
-                                heightsRefLine.Add(vLocal);
+                                heightsRefLine.Add(v.Clone());
                             }
                             TransitionLen = TransitionLen - sliceGap;
                         }

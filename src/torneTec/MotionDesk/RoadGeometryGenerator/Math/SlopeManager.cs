@@ -37,7 +37,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Math
         /// </summary>
         public void InsertSlopePoints(ref List<Vec3> plainRefLine, ref List<Vec3> slopeRefLine, ref SlopeManager sm, ref List<char> slopePoints)
         {
-            var startingPoint = (Vec3)plainRefLine[0].Clone();
+            var startingPoint = plainRefLine[0].Clone();
             slopeRefLine.Clear();
 
             //  there is only one slope
@@ -81,9 +81,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Math
                 // segment, so the loop below also emits the original last point.
                 sValuesOfPoints.Add(s);
 
-                var plainReferenceLine = plainRefLine as IList<Vec3>;
-
-                plainReferenceLine.Add(plainRefLine[plainRefLine.Count - 1].Clone());
+                plainRefLine.Add(plainRefLine[plainRefLine.Count - 1].Clone());
 
                 var newX = 0.0;
                 var newY = 0.0;
@@ -100,7 +98,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Math
                     var s1 = sValuesOfPoints[i]; // lower s on plain line
                     var s2 = sValuesOfPoints[i + 1]; // higher s on plain line
 
-                    slopeRefLine.Add((Vec3)plainRefLine[i].Clone());
+                    slopeRefLine.Add(plainRefLine[i].Clone());
                     slopePoints.Add('_');
 
                     divided = false;

@@ -83,7 +83,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 			// When several LineInterpretation elements exist, the last one in document order wins.
 			foreach (string str in queryresult)
 			{
-				lineInterpolation = str.ToString();
+				lineInterpolation = str;
 			}
 
 			// A missing or empty LineInterpretation element falls back to mode 1, the same as the
@@ -607,9 +607,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 					}
 				}
 
-				// The result of getCenterLaneList replaces this instance straight away.
-				Centerlane objCenterlane = new Centerlane();
-				objCenterlane = this.getCenterLaneList(item);
+				Centerlane objCenterlane = this.getCenterLaneList(item);
 
 				objLaneSection.lstLane = this.getBasicLaneList(item);
 				objLaneSection.centerLane = objCenterlane;
@@ -731,8 +729,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 
 						if (item1.HasElements)
 						{
-							AdditionalOuterLineProperty addOutLineproperty = new AdditionalOuterLineProperty();
-							addOutLineproperty = this.getAdditionalOuterLineProperty(item1.Elements());
+							AdditionalOuterLineProperty addOutLineproperty = this.getAdditionalOuterLineProperty(item1.Elements());
 
 							// The additional line's width is added to the main line's width, so
 							// the stored width covers both lines. Example: 0.12 plus 0.10 gives
@@ -825,8 +822,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 
 						if (item1.HasElements)
 						{
-							AdditionalOuterLineProperty addOutLineproperty = new AdditionalOuterLineProperty();
-							addOutLineproperty = this.getAdditionalOuterLineProperty(item1.Elements());
+							AdditionalOuterLineProperty addOutLineproperty = this.getAdditionalOuterLineProperty(item1.Elements());
 
 							objRightLineProperty.width = objRightLineProperty.width + addOutLineproperty.width;
 							if (string.IsNullOrEmpty(objRightLineProperty.LineDistanceRatio))
@@ -1000,8 +996,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 							// set.
 							if (ieOuterLineProperty.ElementAt(j).HasElements)
 							{
-								AdditionalOuterLineProperty addOutLineproperty = new AdditionalOuterLineProperty();
-								addOutLineproperty = this.getAdditionalOuterLineProperty(ieOuterLineProperty.ElementAt(j).Elements());
+								AdditionalOuterLineProperty addOutLineproperty = this.getAdditionalOuterLineProperty(ieOuterLineProperty.ElementAt(j).Elements());
 
 								objLineProperty.width = objLineProperty.width + addOutLineproperty.width;
 								if (string.IsNullOrEmpty(objLineProperty.LineDistanceRatio))
@@ -1375,8 +1370,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 		public ArrayList parseRoadNetworkFile(string xmlFileName)
 		{
 			ArrayList arrListRoadNetwork = new ArrayList();
-			XDocument networkxdoc = new XDocument();
-			networkxdoc = XDocument.Load(xmlFileName);
+			XDocument networkxdoc = XDocument.Load(xmlFileName);
 			List<XElement> roadNameNodes = (from x in networkxdoc.Descendants()
 											where x.Name.LocalName == "Roads"
 											select x.Elements()).SelectMany(x => x).ToList();
@@ -1387,7 +1381,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 				{
 					// Road entries are resolved relative to the network file's directory. The
 					// paths are not checked for existence.
-					string wholepath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(xmlFileName), roadName.Value.ToString());
+					string wholepath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(xmlFileName), roadName.Value);
 					arrListRoadNetwork.Add(wholepath);
 				}
 			}
@@ -1406,7 +1400,6 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 									 select x.Elements()).SelectMany(x => x).ToList();
 
 			List<xmlSurfaceConditionMaps> lstmaps = new List<xmlSurfaceConditionMaps>();
-			string tire = " ";
 
 			foreach (XElement item in ieMaps)
 			{
@@ -1452,11 +1445,10 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 								break;
 							case "Tireparameter":
 								objmaps.Tireparameter = ieMapElements.ElementAt(i).Value;
-								tire = objmaps.Tireparameter;
 								// Unlike GetRoadSurfaceTextureIndex, the friction argument here is
 								// the fixed string "friction" and the tire parameter is the lookup
 								// key.
-								string textureIndex = XLSReader.getRoadSurfaceTextureIndex("friction", tire);
+								string textureIndex = XLSReader.getRoadSurfaceTextureIndex("friction", objmaps.Tireparameter);
 
 								if (string.IsNullOrEmpty(textureIndex))
 								{
