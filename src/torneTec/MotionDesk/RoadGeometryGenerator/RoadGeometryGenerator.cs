@@ -79,8 +79,8 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator
                 srtex.setWrap(Texture.WrapParameter.WRAP_T, Texture.WrapMode.REPEAT);
                 // The asphalt texture goes on unit 0 of both road and mainbump state sets. It
                 // repeats because texture coordinates run past 1 along the road.
-                roadstateset.setTextureAttributeAndModes(0, srtex, 1);
-                bumpstateset.setTextureAttributeAndModes(0, srtex, 1);
+                roadstateset.setTextureAttributeAndModes(0, srtex, (int)StateAttribute.Values.ON);
+                bumpstateset.setTextureAttributeAndModes(0, srtex, (int)StateAttribute.Values.ON);
             }
             //Road lane decal map
             Image decimg = osgDB.readImageFile(Environment.GetEnvironmentVariable("TORNETEC_ROOT") + "\\MotionDesk\\Assets\\Linien.tga");
@@ -94,7 +94,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator
                 // opposite edge.
                 dectex.setWrap(Texture.WrapParameter.WRAP_S, Texture.WrapMode.CLAMP);
                 dectex.setWrap(Texture.WrapParameter.WRAP_T, Texture.WrapMode.CLAMP);
-                roadstateset.setTextureAttributeAndModes(1, dectex, 1);
+                roadstateset.setTextureAttributeAndModes(1, dectex, (int)StateAttribute.Values.ON);
             }
 
 
@@ -108,7 +108,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator
                 surfacetex.setFilter(Texture.FilterParameter.MAG_FILTER, Texture.FilterMode.LINEAR); ;
                 surfacetex.setWrap(Texture.WrapParameter.WRAP_S, Texture.WrapMode.REPEAT);
                 surfacetex.setWrap(Texture.WrapParameter.WRAP_T, Texture.WrapMode.REPEAT);
-                rootstateset.setTextureAttributeAndModes(2, surfacetex, 1);
+                rootstateset.setTextureAttributeAndModes(2, surfacetex, (int)StateAttribute.Values.ON);
             }
             //Road surface wetness map
             Image surfacemapimg = osgDB.readImageFile(Environment.GetEnvironmentVariable("TORNETEC_ROOT") + "\\MotionDesk\\Assets\\Zustaende.tga");
@@ -120,7 +120,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator
                 texSurface.setFilter(Texture.FilterParameter.MAG_FILTER, Texture.FilterMode.LINEAR); ;
                 texSurface.setWrap(Texture.WrapParameter.WRAP_S, Texture.WrapMode.REPEAT);
                 texSurface.setWrap(Texture.WrapParameter.WRAP_T, Texture.WrapMode.REPEAT);
-                rootstateset.setTextureAttributeAndModes(3, texSurface, 1);
+                rootstateset.setTextureAttributeAndModes(3, texSurface, (int)StateAttribute.Values.ON);
             }
 
             // The sampler names bind GLSL uniforms to texture units 0 to 3, matching the units
@@ -289,7 +289,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator
                         // Road, batter and surface-map geodes share a single state set, so any
                         // change here affects all three.
                         Depth dep = new Depth(Depth.Function.LESS, 0.0, 1.0);
-                        RoadgeometryStateSet.setAttributeAndModes(dep, 1);
+                        RoadgeometryStateSet.setAttributeAndModes(dep, (int)StateAttribute.Values.ON);
                         // Blending is disabled for opaque road geometry, which overrides the ON
                         // mode inherited from the group state set.
                         RoadgeometryStateSet.setMode((int)StateAttribute.GLMode.BLEND, (int)StateAttribute.Values.OFF);
@@ -310,7 +310,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator
                         _SurfMapGeodeSpline.setStateSet(RoadgeometryStateSet);
 
                         Depth mainbumdep = new Depth(Depth.Function.LESS, 0.0, 1.0);
-                        MainbumpgeometryStateSet.setAttributeAndModes(mainbumdep, 1);
+                        MainbumpgeometryStateSet.setAttributeAndModes(mainbumdep, (int)StateAttribute.Values.ON);
                         MainbumpgeometryStateSet.setMode((int)StateAttribute.GLMode.BLEND, (int)StateAttribute.Values.OFF);
                         MainbumpgeometryStateSet.setName("_mainbump_material");
                         _MainbumpGeode.setStateSet(MainbumpgeometryStateSet);
@@ -345,7 +345,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator
                             // surface therefore wins the LESS depth test rather than flickering
                             // against it.
                             Depth bumdep = new Depth(Depth.Function.LESS, 0.0, .99996);
-                            MainBumpGeometryShaderStateSet.setAttributeAndModes(bumdep, 1);
+                            MainBumpGeometryShaderStateSet.setAttributeAndModes(bumdep, (int)StateAttribute.Values.ON);
                             MainBumpGeometryShaderStateSet.setMode((int)StateAttribute.GLMode.BLEND, (int)StateAttribute.Values.ON);
                             MainBumpGeometryShaderStateSet.setAttributeAndModes(new BlendFunc(770, 771));
                             MainBumpGeometryShaderStateSet.setName("_bumpbase_material");
@@ -364,7 +364,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator
 
                             MainBumpGeometryShaderStateSet.setAttribute(bumpprogram);
 
-                            MainBumpGeometryShaderStateSet.setAttributeAndModes(bumpprogram, 1);
+                            MainBumpGeometryShaderStateSet.setAttributeAndModes(bumpprogram, (int)StateAttribute.Values.ON);
 
                             _BumpGeometryNode = _BumpGeode;
                         }
