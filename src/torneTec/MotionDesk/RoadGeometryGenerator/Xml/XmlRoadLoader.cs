@@ -406,8 +406,8 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 						IEnumerable<XElement> startPoint = ieMaps.ElementAt(i).Elements();
 						for (int j = 0; j < startPoint.Count(); j++)
 						{
-							string _BpName = startPoint.ElementAt(j).Name.LocalName;
-							switch (_BpName)
+							string StartPointName = startPoint.ElementAt(j).Name.LocalName;
+							switch (StartPointName)
 							{
 								case "X":
 									startPointX = Convert.ToDouble(startPoint.ElementAt(j).Value, CultureInfo.InvariantCulture);
@@ -479,8 +479,8 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 						IEnumerable<XElement> startPoint = ieMaps.ElementAt(i).Elements();
 						for (int j = 0; j < startPoint.Count(); j++)
 						{
-							string _BpName = startPoint.ElementAt(j).Name.LocalName;
-							switch (_BpName)
+							string StartPointName = startPoint.ElementAt(j).Name.LocalName;
+							switch (StartPointName)
 							{
 								case "X":
 									startPointX = Convert.ToDouble(startPoint.ElementAt(j).Value, CultureInfo.InvariantCulture);
@@ -1489,66 +1489,66 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 			// on this.
 			int hiIndex = 0; /* used for finding proper road surface condition maps*/
 			int lowIndex = 0; /* used for finding proper road surface condition maps*/
-			foreach (Lane lanes in objLaneSection.lstLane)
+			foreach (Lane lane in objLaneSection.lstLane)
 			{
 				// Dictionary.Add throws on a duplicate key, so two lanes with the same laneindex
 				// in one section stop the calculation. This also reads outerLineProperty.width, so
 				// every lane is expected to have an outer line property.
-				laneDictionary.Add(lanes.laneindex, lanes.outerLineProperty.width);
+				laneDictionary.Add(lane.laneindex, lane.outerLineProperty.width);
 
 				// Tracks the most negative index, which is the outermost lane on the right side.
-				if (lowIndex > lanes.laneindex)
+				if (lowIndex > lane.laneindex)
 				{
-					lowIndex = lanes.laneindex; /* used for finding proper road surface condition maps*/
+					lowIndex = lane.laneindex; /* used for finding proper road surface condition maps*/
 				}
 
 				// Tracks the most positive index, which is the outermost lane on the left side.
-				if (hiIndex < lanes.laneindex)
+				if (hiIndex < lane.laneindex)
 				{
-					hiIndex = lanes.laneindex; /* used for finding proper road surface condition maps*/
+					hiIndex = lane.laneindex; /* used for finding proper road surface condition maps*/
 				}
 			}
 
 			// Widths are adjusted in place on the Lane objects. The line widths used come from
 			// laneDictionary, taken before this loop, so the adjustment order does not change the
 			// result.
-			foreach (Lane lanes in objLaneSection.lstLane)
+			foreach (Lane lane in objLaneSection.lstLane)
 			{
-				if (lanes.laneindex == 1 || lanes.laneindex == -1)
+				if (lane.laneindex == 1 || lane.laneindex == -1)
 				{
 					// if -1 number lane present then center line width should also added.
-					if (lanes.laneindex == -1)
+					if (lane.laneindex == -1)
 					{
 						// Lane -1 borders the centre lane on the right, so it absorbs half of the
 						// centre right line's width plus half of its own outer line. Example: lane
 						// width 3.5, centre right line 0.12, outer line 0.15 gives 3.5 + 0.06 +
 						// 0.075 = 3.635.
-						lanes.width = lanes.width + (objLaneSection.centerLane.rightLineProperty.width / 2) + (lanes.outerLineProperty.width / 2);
+						lane.width = lane.width + (objLaneSection.centerLane.rightLineProperty.width / 2) + (lane.outerLineProperty.width / 2);
 					}
 					else
 					{
 						// Lane 1 borders the centre lane on the left, so it absorbs half of the
 						// centre left line's width plus half of its own outer line.
-						lanes.width = lanes.width + (objLaneSection.centerLane.leftLineProperty.width / 2) + (lanes.outerLineProperty.width / 2);
+						lane.width = lane.width + (objLaneSection.centerLane.leftLineProperty.width / 2) + (lane.outerLineProperty.width / 2);
 					}
 				}
 				else
 				{
 					// Stays 0 when the neighbouring lane index is not in the dictionary, so a gap
 					// in the indices adds no inner line width.
-					double broaderwidth = 0;
-					if (lanes.laneindex > 0)
+					double innerLineWidth = 0;
+					if (lane.laneindex > 0)
 					{
-						if (laneDictionary.ContainsKey(lanes.laneindex - 1))
+						if (laneDictionary.ContainsKey(lane.laneindex - 1))
 						{
-							broaderwidth = laneDictionary[lanes.laneindex - 1];
+							innerLineWidth = laneDictionary[lane.laneindex - 1];
 						}
 					}
 					else
 					{
-						if (laneDictionary.ContainsKey(lanes.laneindex + 1))
+						if (laneDictionary.ContainsKey(lane.laneindex + 1))
 						{
-							broaderwidth = laneDictionary[lanes.laneindex + 1];
+							innerLineWidth = laneDictionary[lane.laneindex + 1];
 						}
 					}
 
@@ -1556,7 +1556,7 @@ namespace torneTec.MotionDesk.RoadGeometryGenerator.Xml
 					// the centre (index minus 1 for positive, plus 1 for negative), plus half of
 					// its own outer line. If that neighbour index is absent, only its own half
 					// line is added.
-					lanes.width = lanes.width + (broaderwidth / 2) + (lanes.outerLineProperty.width / 2);
+					lane.width = lane.width + (innerLineWidth / 2) + (lane.outerLineProperty.width / 2);
 				}
 			}
 
