@@ -9,7 +9,7 @@ namespace RoadGeometryGenerator.Tests
     /// What a road file's parts do to the exported road: heights, slopes, lanes and markings,
     /// embankment, bumps and surface condition. The roads run along x from x = 0.
     /// </summary>
-    public class RoadJobTests
+    public class RoadFilePartsTests
     {
         private static List<double[]> Surface(Dae dae)
         {
